@@ -1,0 +1,9 @@
+/// <summary>
+/// Plain data holder; both fields stay null until assigned.
+/// </summary>
+public class AccountInfo
+{
+	public string nickname;
+
+	public string id;	
+}
