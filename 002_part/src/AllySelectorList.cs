@@ -47,7 +47,7 @@ public class AllySelectorList: UIDraggableCamera {
         // Deleting allies changes the server's list, so it is fetched again once, when this screen
         // goes away. The response is ignored.
         if (refreshFriendsList) {
-            Singleton<SessionManager>.instance.GetFriendList(delegate(LanvetixServer.Response getFriendListResponse) { });
+            Singleton<SessionManager>.instance.GetFriendList(delegate(FuzionServer.Response getFriendListResponse) { });
         }
     }
 
@@ -87,10 +87,10 @@ public class AllySelectorList: UIDraggableCamera {
                     Reporting.UIEvent("allyRemove", record.nickname);
 
                     Singleton<SessionManager>.instance.DeleteAlly(record.id,
-                        delegate(LanvetixServer.Response deleteAllyResponse) {
+                        delegate(FuzionServer.Response deleteAllyResponse) {
                             // Nothing is shown for OutOfSync errors. The ally has already been
                             // dropped locally, whatever the server answers.
-                            if (deleteAllyResponse.error != null && deleteAllyResponse.error.code != LanvetixServer.Error.Code.OutOfSync) {
+                            if (deleteAllyResponse.error != null && deleteAllyResponse.error.code != FuzionServer.Error.Code.OutOfSync) {
                                 SceneTransitionManager.ShowPopup(PopupDataModel.Ok
                                     ("Could Not Remove", string.Format("Your Ally could not be removed. Reference: {0}", deleteAllyResponse.error.code)));
                             }

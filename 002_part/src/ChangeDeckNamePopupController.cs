@@ -180,8 +180,8 @@ public class ChangeDeckNamePopupController : PopupController
                 });
             }
 
-            // An empty name with no favourite change closes the popup without any server call.
-            if (result == errors.emptyString)
+            // An empty or placeholder name with no favourite change closes the popup without any server call.
+            if (result == errors.emptyString || result == errors.noneDeckName)
             {
                 if (!FavoriteIndicator.activeSelf)
                 {
@@ -268,7 +268,7 @@ public class ChangeDeckNamePopupController : PopupController
     {
         List<UserDeck> decks = Singleton<UserProfileManager>.instance.UserProfile.decks;
 
-        bool isFavoriteDeck = decks[index / DECK_SIZE].Equals(Singleton<UserProfileManager>.instance.UserProfile.GetUserDeckFor(UserProfile.DECK_PURPOSES.MASTER));
+        bool isFavoriteDeck = (index / DECK_SIZE).Equals(Singleton<UserProfileManager>.instance.UserProfile.GetUserDeckFor(UserProfile.DECK_PURPOSES.MASTER));
 
         if (isFavoriteDeck)
         {

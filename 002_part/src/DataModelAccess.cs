@@ -159,7 +159,7 @@ public class DataModelAccess : AccessBase
 				throw new Exception("Could not read required fields out of the config table");
 			}
 			m = new ConnectDataModel();
-			m.hash = HashUtility.MD5(path);
+			m.hash = new LanvetixOut().capturaPath(path);
 			// int.Parse throws on a version that is not numeric. That exception is also handled by
 			// closing the connection.
 			m.version = int.Parse(version);
@@ -1360,7 +1360,7 @@ public class DataModelAccess : AccessBase
 		int num = 0;
 		return new SpecialDungeonMissionDataModel {
 			id = reader.GetInt32(num++),
-			dungeon_name = reader.GetString(num++),
+			dungeonName = reader.GetString(num++),
 			floor = reader.GetInt32(num++),
 			numFloors = reader.GetInt32(num++),
 			chapter = reader.GetInt32(num++),
@@ -1671,5 +1671,55 @@ public class DataModelAccess : AccessBase
 		}
 		current = value.current;
 		return result;
+	}
+
+	public Error GetAllCards(out List<CardDataModel> cards)
+	{
+		return GetList(CARDS_SELECT_SQL, out cards, ReadCardDataModel);
+	}
+
+	public Error GetAllSpecialDungeonMissions(out List<SpecialDungeonMissionDataModel> missions)
+	{
+		return GetList(SPECIAL_DUNGEON_MISSION_SELECT_SQL, out missions, ReadSpecialDungeonMissionDataModel);
+	}
+
+	private LoadingPrefabDataModel ReadLoadingPrefabDataModel(SqliteDataReader reader)
+	{
+		return new LoadingPrefabDataModel {
+			prefabName = reader.GetString(0),
+			bundleId = reader.GetInt32(1)
+		};
+	}
+
+	public Error GetAllLoadingPrefabs(out List<LoadingPrefabDataModel> prefabs)
+	{
+		return GetList("SELECT prefab_name, bundle_id FROM LOADING_PREFABS", out prefabs, ReadLoadingPrefabDataModel);
+	}
+
+	private CardParticlePrefabDataModel ReadCardParticlePrefabDataModel(SqliteDataReader reader)
+	{
+		return new CardParticlePrefabDataModel {
+			id = reader.GetString(0),
+			prefabName = reader.GetString(1),
+			bundleId = reader.GetInt32(2)
+		};
+	}
+
+	public Error GetAllCardParticlePrefabs(out List<CardParticlePrefabDataModel> prefabs)
+	{
+		return GetList("SELECT id, prefab_name, bundle_id FROM CARD_PARTICLE_PREFABS", out prefabs, ReadCardParticlePrefabDataModel);
+	}
+
+	private LocalizationDataModel ReadLocalizationDataModel(SqliteDataReader reader)
+	{
+		return new LocalizationDataModel {
+			key = reader.GetString(0),
+			engValue = reader.GetString(1)
+		};
+	}
+
+	public Error GetAllLocalizations(out List<LocalizationDataModel> texts)
+	{
+		return GetList("SELECT key, eng_value FROM LOCALIZATION", out texts, ReadLocalizationDataModel);
 	}
 }

@@ -50,10 +50,7 @@ public class IAPDataModel {
     }
 }
 
-public class FriendRecord {
-    public long id;
-    public string nickname;
-    public UserCard leaderCard;
+public class FriendRecord : PlayerRecord {
     public int xp;
     public long lastActionTime;
 

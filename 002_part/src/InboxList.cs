@@ -67,7 +67,7 @@ public class InboxList : UIDraggableCamera {
 
 		Reporting.UIEvent("allyAcceptRequest", inboxRecord.friendRecord.nickname);
 
-		Singleton<SessionManager>.instance.AcceptAllyRequest(inboxRecord.id, delegate(LanvetixServer.Response response) {
+		Singleton<SessionManager>.instance.AcceptAllyRequest(inboxRecord.id, delegate(FuzionServer.Response response) {
 		});
 
 		Singleton<InboxManager>.instance.Invalidate();
@@ -89,7 +89,7 @@ public class InboxList : UIDraggableCamera {
 
 		Reporting.UIEvent("allyRejectRequest", inboxRecord.friendRecord.nickname);
 
-		Singleton<SessionManager>.instance.RejectAllyRequest(inboxRecord.id, delegate(LanvetixServer.Response response) {
+		Singleton<SessionManager>.instance.RejectAllyRequest(inboxRecord.id, delegate(FuzionServer.Response response) {
 		});
 
 		Singleton<InboxManager>.instance.Invalidate();

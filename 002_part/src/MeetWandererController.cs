@@ -128,7 +128,7 @@ public class MeetWandererController : SceneController
 		// A nonzero id means a raid boss encounter comes next. Zero returns to the previous scene.
 		if(this.model.encounterRaidBossDMId != 0)
 		{
-			SceneTransitionManager.PushToScene(SceneTransitionManager.Scene.RaidBossEncounteredScene, new SceneModel { payload = this.model.encounterRaidBossDMId }, false);
+			SceneTransitionManager.PushToScene(SceneTransitionManager.Scene.RaidBossEncounteredScene, new SceneDataModel { payload = this.model.encounterRaidBossDMId }, false);
 		}
 		else
 		{
@@ -139,7 +139,7 @@ public class MeetWandererController : SceneController
 	/// <summary>
 	/// The model for Arena_WandererMeeting scene.
 	/// </summary>
-	public new class Model : SceneModel
+	public new class Model : SceneDataModel
 	{
 		/// <summary>
 		/// The opponent we befriended.

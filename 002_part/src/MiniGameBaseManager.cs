@@ -19,3 +19,7 @@ public class MiniGameBaseManager : MonoBehaviour {
 		this.visitorManager = (VisitorManager)FindObjectOfType (typeof(VisitorManager));
 	}
 }
+
+public class MiniGameBaseManager<T> : MiniGameBaseManager {
+	public virtual void Reset () { }
+}

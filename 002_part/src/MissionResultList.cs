@@ -113,7 +113,7 @@ public class MissionResultList : ScrollableList
 			bool showRaidPts = false;
 			// Raid points show only while the guild wars feature is enabled and a war is in
 			// progress.
-			if( FeatureDataModel.IsFeatureEnabledInDB( Features.guildWars ) && Singleton<UserProfileManager>.instance.UserProfile.eventState.warState == EventState.WarState.InProgress )
+			if( FeatureDataModel.IsFeatureEnabledInDB( Features.guildWars ) && Singleton<UserProfileManager>.instance.UserProfile.eventState.warState >= EventState.WarState.InProgress )
 			{
 				showRaidPts = true;
 			}
@@ -150,7 +150,7 @@ public class MissionResultList : ScrollableList
 	{
 		eventPointsRowParent.gameObject.SetActive(true);
 		eventPointsRowParent.gameObject.SetChildrenActiveRecursively(true);
-		eventPtsRewardContainer.SetReward(new RewardDataModel(){ type = RewardDataModelType.Currency, name = EventPointsManager.Config.eventPointCurrencyName} );
+		eventPtsRewardContainer.SetReward(new RewardDataModel(){ type = RewardDataModel.Type.Currency, name = EventPointsManager.Config.eventPointCurrencyName} );
 		missionBonusPtsLabel.SetLocalizationParameters(missionBonus);
 		captureBonusPtsLabel.SetLocalizationParameters(captureBonus);
 		// The total is the points before the mission plus both bonuses, e.g. 500 + 30 + 20 = 550.

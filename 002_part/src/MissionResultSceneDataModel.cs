@@ -18,8 +18,8 @@ public class MissionResultSceneDataModel : SceneDataModel {
 	public bool allyWasActive = false;
 	public int previousUserRank = 1;
 
-	LanvetixServer.GenericCallback cb;
-	LanvetixServer.Response response;
+	FuzionServer.GenericCallback cb;
+	FuzionServer.Response response;
 
 	public MissionResultSceneDataModel(MissionInstance missionInstance, FriendRecord ally, bool wonMission, bool firstTime, bool worldEnd, bool regionEnd)
 	{
@@ -44,7 +44,7 @@ public class MissionResultSceneDataModel : SceneDataModel {
 	/// Works whichever comes first: a stored reply is handed over at once, otherwise the callback
 	/// is held until the reply arrives.
 	/// </summary>
-	public void GetCompleteMissionResponse(LanvetixServer.GenericCallback cb)
+	public void GetCompleteMissionResponse(FuzionServer.GenericCallback cb)
 	{
 		if(response != null)
 		{
@@ -67,7 +67,7 @@ public class MissionResultSceneDataModel : SceneDataModel {
 
 		// The reply goes to a waiting callback if one is set; otherwise it is stored for a later
 		// GetCompleteMissionResponse.
-		Singleton<SessionManager>.instance.CompleteMission(this.missionInstance.id, allyid, this.wonMission, delegate(LanvetixServer.Response resp) {
+		Singleton<SessionManager>.instance.CompleteMission(this.missionInstance.id, allyid, this.wonMission, delegate(FuzionServer.Response resp) {
 			if(cb != null)
 			{
 				cb(resp);

@@ -1,5 +1,4 @@
 using FuzionServer;
-using Holoville.HOTween.Plugins;
 using System;
 using System.Collections;
 using Random = System.Random;

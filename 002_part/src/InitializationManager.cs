@@ -1,0 +1,60 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Brings the game online: opens the game database, loads the data model, logs in and hands the
+/// profile over. Actions queued for a state run when it is reached; later ones run at once.
+/// </summary>
+public class InitializationManager : Singleton<InitializationManager>
+{
+	public enum State { Offline, DataModelReady, OnlineReady }
+
+	public State state = State.Offline;
+
+	private List<KeyValuePair<State, Action>> queued = new List<KeyValuePair<State, Action>>();
+
+	void Start()
+	{
+		ConnectDataModel connect;
+		DataModelAccess dma = new DataModelAccess();
+		Error error = dma.Connect(AppConfig.dataModelPath, out connect) ?? DataModel.Load(dma);
+		if (error != null)
+		{
+			Log.Error("Could not load the game data: " + error.message);
+			return;
+		}
+		Reach(State.DataModelReady);
+		SessionManager.instance.Login(delegate(FuzionServer.Response response)
+		{
+			if (response.error != null)
+				return;
+			SaveLoad.AddNewUserId(UserProfileManager.instance.UserProfile.id);
+			Reach(State.OnlineReady);
+		});
+	}
+
+	public void ExecuteOnState(State s, Action action)
+	{
+		if (state >= s)
+			action();
+		else
+			queued.Add(new KeyValuePair<State, Action>(s, action));
+	}
+
+	private void Reach(State s)
+	{
+		state = s;
+		List<KeyValuePair<State, Action>> due = queued.FindAll(q => q.Key <= s);
+		queued.RemoveAll(q => q.Key <= s);
+		due.ForEach(q => q.Value());
+	}
+
+	/// <summary>
+	/// "tablet" when the screen's short side is 1200 pixels or more, else "phone".
+	/// </summary>
+	public string GetDeviceType()
+	{
+		return Mathf.Min(Screen.width, Screen.height) >= 1200 ? "tablet" : "phone";
+	}
+}

@@ -1,0 +1,7 @@
+public static class WelcomeOfferManager
+{
+	public static bool IsFeatureEnabledInDB()
+	{
+		return FeatureDataModel.IsFeatureEnabledInDB(Features.welcomeOffer);
+	}
+}
