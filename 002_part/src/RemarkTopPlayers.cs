@@ -57,7 +57,7 @@ public class RemarkTopPlayers : MonoBehaviour
 		UIWidget[] widgets = GetComponentsInChildren<UIWidget> ();
 		Collider[] colliders = GetComponentsInChildren<Collider> ();
 		ParticleSystem[] particles = GetComponentsInChildren<ParticleSystem> ();
-		Animation[] animations = GetComponentsInChildren<Animation> ();
+		Animation[] animations = GetComponentsInChildren<Animation> (true);
 		foreach (UIWidget w in widgets) {
 			w.enabled = true;
 		}

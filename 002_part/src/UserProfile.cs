@@ -66,11 +66,12 @@ public class UserProfile
 		currentDeckIndex = deck;
 	}
 
+	// A squad holding followers needs its leader; an empty squad passes, so an empty deck reaches IsDeckEmpty.
 	public bool AreLeaderCardsEquipped(int deck)
 	{
 		List<long> cards = decks[deck].cards;
 		for (int i = 0; i < cards.Count; i += 3)
-			if (cards[i] == 0)
+			if (cards[i] == 0 && (cards[i + 1] != 0 || cards[i + 2] != 0))
 				return false;
 		return true;
 	}

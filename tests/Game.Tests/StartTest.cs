@@ -34,5 +34,23 @@ public class StartTest
 		Assert.Equal("1001", (string)Harness.Server.State["deviceIds"][0]);
 		InitializationManager.instance.ExecuteOnState(InitializationManager.State.OnlineReady, () => ran = false);
 		Assert.False(ran);
+
+		// The profile's Updated redraws the bar; energy alone is redrawn every 10 s; Show and Hide slide it.
+		Harness.Server.State["profile"]["nickname"] = "Ann";
+		SessionManager.instance.Login(null);
+		Host.Frame();
+		Assert.Equal("Ann", top.nicknameLabel.text);
+		UserProfileManager.instance.UserProfile.energy = 40;
+		Host.Frames(50);
+		Assert.Equal("22/60", top.energyLabel.text);
+		Host.Frames(60);
+		Assert.Equal("42/60", top.energyLabel.text);
+		top.Show();
+		Host.Frames(11);
+		Assert.Equal(-100f, bar.transform.localPosition.y, 3);
+		top.Hide();
+		Host.Frames(11);
+		Assert.Equal(0f, bar.transform.localPosition.y, 3);
+		Assert.Empty(Host.exceptions);
 	}
 }
