@@ -166,6 +166,8 @@ public class DataModelAccess : AccessBase
 			m.assetUrl = assetUrl;
 			if (m.version < AppConfig.minDataModelVersion)
 			{
+				db.Close();
+				db = null;
 				return Error.OldVersion();
 			}
 			Log.Info("Using database version " + m.version);
@@ -175,6 +177,8 @@ public class DataModelAccess : AccessBase
 			Error error2 = CacheRequiredTables();
 			if (error2 != null)
 			{
+				db.Close();
+				db = null;
 				return error2;
 			}
 			return null;
