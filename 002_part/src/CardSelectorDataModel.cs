@@ -23,7 +23,7 @@ public class CardSelectorDataModel : SceneDataModel
 
 	public void SetupCards(List<UserCard> selected, int maxSelections, List<UserCard> cards, Mode mode)
 	{
-		this.selected = selected ?? new List<UserCard>();
+		this.selected = selected;
 		this.maxSelections = maxSelections;
 		this.cards = cards;
 		this.mode = mode;

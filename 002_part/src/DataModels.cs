@@ -240,9 +240,9 @@ public class FriendInviteRewardDataModel : RewardDataModel
 
 public class SkillEffectDataModel
 {
-	public enum ActivateType { attack, defense, passive }
+	public enum ActivateType { attack }
 
-	public enum Range { single, all }
+	public enum Range { single }
 
 	public int id, priority, activatePainPoint, bundleId;
 	public string flyoffLabel, func, activateEffect, casterEffect, orbCoreEffect, orbTrailEffect, orbExplodeEffect, targetEffect, idleEffect;

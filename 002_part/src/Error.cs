@@ -28,9 +28,4 @@ public class Error
 	{
 		return new Error(Code.Exception, e.ToString());
 	}
-
-	public override string ToString()
-	{
-		return code + ": " + message;
-	}
 }

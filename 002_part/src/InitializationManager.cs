@@ -8,7 +8,7 @@ using UnityEngine;
 /// </summary>
 public class InitializationManager : Singleton<InitializationManager>
 {
-	public enum State { Offline, DataModelReady, OnlineReady }
+	public enum State { Offline, OnlineReady }
 
 	public State state = State.Offline;
 
@@ -24,7 +24,6 @@ public class InitializationManager : Singleton<InitializationManager>
 			Log.Error("Could not load the game data: " + error.message);
 			return;
 		}
-		Reach(State.DataModelReady);
 		SessionManager.instance.Login(delegate(FuzionServer.Response response)
 		{
 			if (response.error != null)

@@ -23,12 +23,6 @@ public class PopupDataModel
 			action();
 	}
 
-	public void Dismiss()
-	{
-		if (dismissable)
-			PopupManager.DestroyPopup(this);
-	}
-
 	/// <summary>
 	/// A null label1 leaves label2 as the only button.
 	/// </summary>

@@ -6,11 +6,9 @@ using UnityEngine;
 public class RewardContainer : MonoBehaviour
 {
 	public CurrencyProxy currencyIcon;
-	public RewardDataModel reward;
 
 	public void SetReward(RewardDataModel reward)
 	{
-		this.reward = reward;
 		if (reward.type == RewardDataModel.Type.Currency)
 			currencyIcon.ChangeAsset(reward.name);
 	}

@@ -7,11 +7,9 @@ public class SummonResultController : MonoBehaviour
 {
 	public GameObject detailsPanel;
 	public UILabel cardNameLabel;
-	public UserCard shownCard;
 
 	public void ShowCardDetails(UserCard card)
 	{
-		shownCard = card;
 		cardNameLabel.text = card.cardDM.name;
 		detailsPanel.SetActive(true);
 	}

@@ -7,7 +7,7 @@ using UnityEngine;
 
 namespace Holoville.HOTween
 {
-	public enum EaseType { Linear, EaseInQuad, EaseOutQuad, EaseInOutQuad, EaseOutSine, EaseInOutSine }
+	public enum EaseType { EaseInQuad, EaseOutQuad, EaseInOutQuad, EaseOutSine, EaseInOutSine }
 
 	public static class TweenDelegate
 	{
@@ -161,8 +161,7 @@ namespace Holoville.HOTween
 				case EaseType.EaseOutQuad: return t * (2f - t);
 				case EaseType.EaseInOutQuad: return t < 0.5f ? 2f * t * t : 1f - 2f * (1f - t) * (1f - t);
 				case EaseType.EaseOutSine: return (float)Math.Sin(t * Math.PI / 2);
-				case EaseType.EaseInOutSine: return (float)(1 - Math.Cos(t * Math.PI)) / 2f;
-				default: return t;
+				default: return (float)(1 - Math.Cos(t * Math.PI)) / 2f; // EaseInOutSine
 			}
 		}
 	}

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace Mobage
 {
-	public enum SimpleAPIStatus { Success, Error }
+	public enum SimpleAPIStatus { Success }
 
 	public class Error { }
 

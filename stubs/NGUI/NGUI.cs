@@ -11,9 +11,6 @@ public class UIWidget : MonoBehaviour
 		get { return color.a; }
 		set { color = new Color(color.r, color.g, color.b, value); }
 	}
-
-	// A plain widget's size is its transform's scale.
-	public virtual Vector2 relativeSize { get { return new Vector2(1f, 1f); } }
 }
 
 public class UILabel : UIWidget
@@ -30,7 +27,7 @@ public class UILabel : UIWidget
 	}
 
 	// Characters of the longest line by number of lines.
-	public override Vector2 relativeSize
+	public Vector2 relativeSize
 	{
 		get
 		{

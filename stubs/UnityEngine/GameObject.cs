@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -11,7 +10,6 @@ namespace UnityEngine
 		internal List<Component> comps = new List<Component>();
 		internal bool activeSelfField = true;
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name)
 		{
 			this.name = name;

@@ -13,7 +13,6 @@ namespace UnityEngine
 		public static float frameTime = 0.1f;
 		public static Vector3 mousePosition;
 		public static HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
-		public static HashSet<int> mouseButtons = new HashSet<int>(), mouseButtonsDown = new HashSet<int>();
 		public static List<string> openedUrls = new List<string>();
 		public static List<Exception> exceptions = new List<Exception>();
 		internal static List<GameObject> objects = new List<GameObject>();
@@ -48,7 +47,6 @@ namespace UnityEngine
 				foreach (var o in list) DestroyNow(o);
 			}
 			keysDown.Clear();
-			mouseButtonsDown.Clear();
 		}
 
 		public static void Frames(int n) { for (int i = 0; i < n; i++) Frame(); }
@@ -62,7 +60,7 @@ namespace UnityEngine
 			clock = 0; frameCount = 0; frameTime = 0.1f;
 			Application.loadedLevelName = "";
 			openedUrls.Clear(); exceptions.Clear();
-			keysDown.Clear(); mouseButtons.Clear(); mouseButtonsDown.Clear(); mousePosition = Vector3.zero;
+			keysDown.Clear(); mousePosition = Vector3.zero;
 			Screen.width = 960; Screen.height = 640;
 		}
 
@@ -231,17 +229,14 @@ namespace UnityEngine
 		public static float time => (float)Host.clock;
 		public static float deltaTime => Host.frameTime;
 		public static float smoothDeltaTime => Host.frameTime;
-		public static int frameCount => Host.frameCount;
 	}
 
-	public enum KeyCode { None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32 }
+	public enum KeyCode { Escape = 27 }
 
 	public static class Input
 	{
 		public static Vector3 mousePosition => Host.mousePosition;
 		public static bool GetKeyDown(KeyCode key) => Host.keysDown.Contains(key);
-		public static bool GetMouseButton(int button) => Host.mouseButtons.Contains(button);
-		public static bool GetMouseButtonDown(int button) => Host.mouseButtonsDown.Contains(button);
 	}
 
 	public static class Screen
@@ -265,7 +260,6 @@ namespace UnityEngine
 			if (!Host.resources.TryGetValue(path, out var o)) Host.RegisterResource(path, o = new GameObject(path));
 			return o;
 		}
-		public static T Load<T>(string path) where T : Object => Load(path) as T;
 	}
 
 	public static class Application

@@ -12,9 +12,8 @@ namespace UnityEngine
 	{
 		public static Camera main => Object.FindObjectsOfType(typeof(Camera)).Cast<Camera>().FirstOrDefault(c => c.enabled);
 		public Rect rect = new Rect(0, 0, 1, 1);
-		public bool orthographic = true;
 		public float orthographicSize = 1f;
-		public float nearClipPlane = 0.3f, farClipPlane = 1000f;
+		public float nearClipPlane = 0.3f;
 		public float aspect => Screen.width * rect.width / (Screen.height * rect.height);
 
 		public Vector3 ScreenToWorldPoint(Vector3 p)
@@ -22,13 +21,6 @@ namespace UnityEngine
 			float vx = (p.x / Screen.width - rect.x) / rect.width, vy = (p.y / Screen.height - rect.y) / rect.height;
 			var local = new Vector3((vx * 2 - 1) * orthographicSize * aspect, (vy * 2 - 1) * orthographicSize, p.z);
 			return transform.position + transform.rotation * local;
-		}
-
-		public Vector3 WorldToScreenPoint(Vector3 p)
-		{
-			Vector3 local = Quaternion.Inverse(transform.rotation) * (p - transform.position);
-			float vx = local.x / (orthographicSize * aspect) * 0.5f + 0.5f, vy = local.y / orthographicSize * 0.5f + 0.5f;
-			return new Vector3((rect.x + vx * rect.width) * Screen.width, (rect.y + vy * rect.height) * Screen.height, local.z);
 		}
 
 		public Ray ScreenPointToRay(Vector3 p) => new Ray(ScreenToWorldPoint(new Vector3(p.x, p.y, nearClipPlane)), transform.rotation * Vector3.forward);
@@ -49,7 +41,7 @@ namespace UnityEngine
 					if (Slab(m.MultiplyPoint(ray.origin) - b.center, m.MultiplyVector(ray.direction), b.size * 0.5f, out float t) && t <= distance)
 					{
 						distance = t;
-						hit = new RaycastHit { point = ray.GetPoint(t), distance = t, collider = b };
+						hit = new RaycastHit { point = ray.GetPoint(t), collider = b };
 						found = true;
 					}
 				}
@@ -98,7 +90,6 @@ namespace UnityEngine
 		public bool isPlaying => playing != null;
 		public bool Play() => Play("default");
 		public bool Play(string animation) { playing = animation; return true; }
-		public void Stop() { playing = null; }
 	}
 
 	public class AudioClip : Object { }
@@ -107,35 +98,26 @@ namespace UnityEngine
 	public class WWW
 	{
 		static readonly HttpClient client = new HttpClient();
-		public string url;
 		public byte[] bytes = new byte[0];
 		public string error;
 		public bool isDone;
 		public string text => Encoding.UTF8.GetString(bytes);
 
-		public WWW(string url) : this(url, null, null) { }
-		public WWW(string url, byte[] postData) : this(url, postData, null) { }
 		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
 		{
-			this.url = url;
 			try
 			{
-				var req = new HttpRequestMessage(postData == null ? HttpMethod.Get : HttpMethod.Post, url);
-				if (postData != null)
+				var req = new HttpRequestMessage(HttpMethod.Post, url) { Content = new ByteArrayContent(postData) };
+				req.Content.Headers.TryAddWithoutValidation("Content-Type", "application/x-www-form-urlencoded");
+				foreach (var h in headers)
 				{
-					req.Content = new ByteArrayContent(postData);
-					req.Content.Headers.TryAddWithoutValidation("Content-Type", "application/x-www-form-urlencoded");
-				}
-				if (headers != null)
-					foreach (var h in headers)
+					if (h.Key.StartsWith("Content-", StringComparison.OrdinalIgnoreCase))
 					{
-						if (h.Key.StartsWith("Content-", StringComparison.OrdinalIgnoreCase) && req.Content != null)
-						{
-							req.Content.Headers.Remove(h.Key);
-							req.Content.Headers.TryAddWithoutValidation(h.Key, h.Value);
-						}
-						else req.Headers.TryAddWithoutValidation(h.Key, h.Value);
+						req.Content.Headers.Remove(h.Key);
+						req.Content.Headers.TryAddWithoutValidation(h.Key, h.Value);
 					}
+					else req.Headers.TryAddWithoutValidation(h.Key, h.Value);
+				}
 				using (var res = client.Send(req))
 				{
 					bytes = res.Content.ReadAsByteArrayAsync().GetAwaiter().GetResult();

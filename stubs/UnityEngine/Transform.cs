@@ -1,10 +1,9 @@
 // Plain stand-in for the Unity engine (Transform), written for this project's callers.
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public class Transform : Component, IEnumerable
+	public class Transform : Component
 	{
 		internal Transform _parent;
 		internal List<Transform> children = new List<Transform>();
@@ -59,12 +58,9 @@ namespace UnityEngine
 		}
 		public Vector3 lossyScale => _parent != null ? Vector3.Scale(_parent.lossyScale, localScale) : localScale;
 		public Vector3 right => rotation * Vector3.right;
-		public Vector3 up => rotation * Vector3.up;
-		public Vector3 forward => rotation * Vector3.forward;
 
 		public int childCount => children.Count;
 		public Transform GetChild(int index) => children[index];
-		public IEnumerator GetEnumerator() => new List<Transform>(children).GetEnumerator();
 
 		public Vector3 TransformPoint(Vector3 p) => localToWorldMatrix.MultiplyPoint(p);
 		public Vector3 TransformPoint(float x, float y, float z) => TransformPoint(new Vector3(x, y, z));
