@@ -268,7 +268,7 @@ public class ChangeDeckNamePopupController : PopupController
     {
         List<UserDeck> decks = Singleton<UserProfileManager>.instance.UserProfile.decks;
 
-        bool isFavoriteDeck = (index / DECK_SIZE).Equals(Singleton<UserProfileManager>.instance.UserProfile.GetUserDeckFor(UserProfile.DECK_PURPOSES.MASTER));
+        bool isFavoriteDeck = decks[index / DECK_SIZE].Equals(decks[Singleton<UserProfileManager>.instance.UserProfile.GetUserDeckFor(UserProfile.DECK_PURPOSES.MASTER)]);
 
         if (isFavoriteDeck)
         {

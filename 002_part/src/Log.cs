@@ -20,6 +20,6 @@ public static class Log
 
 	public static void Error(string msg)
 	{
-		UnityEngine.Debug.LogWarning(msg);
+		UnityEngine.Debug.LogError(msg);
 	}
 }

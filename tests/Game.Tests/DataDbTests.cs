@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Security.Cryptography;
-using Mono.Data.Sqlite;
 using Xunit;
 using CM = CacheManager;
 
@@ -66,15 +65,6 @@ public class DataDbTests
 		return dma;
 	}
 
-	static void Exec(string sql)
-	{
-		using SqliteConnection db = new SqliteConnection("Data Source=" + AppConfig.dataModelPath);
-		db.Open();
-		using SqliteCommand cmd = db.CreateCommand();
-		cmd.CommandText = sql;
-		cmd.ExecuteNonQuery();
-	}
-
 	[Fact]
 	public void ConnectStoresTheFilesMd5AsHash()
 	{
@@ -112,17 +102,17 @@ public class DataDbTests
 		Assert.Equal((null, "b"), (e, CM.tutorialKeyValueDM["a"]));
 		TutorialState.CurrentStep = TutorialState.Step.Done;
 		// Features off: their tables are not read, their caches emptied.
-		Exec("UPDATE FEATURES SET enabled_android=0; DELETE FROM RAID_BOSS_CONFIG");
+		Harness.Exec("UPDATE FEATURES SET enabled_android=0; DELETE FROM RAID_BOSS_CONFIG");
 		Connect(out _, out e);
 		Assert.Equal((null, 0, null, 0, false), (e, CM.GeneralOffersDM.Count, CM.eliteCardsDM, CM.specialDungeonNames.Count, RaidBossManager.IsFeatureEnabledInDB()));
-		Exec("UPDATE FEATURES SET enabled_android=1 WHERE id='raidBoss'");
+		Harness.Exec("UPDATE FEATURES SET enabled_android=1 WHERE id='raidBoss'");
 		DataModelAccess dma = Connect(out _, out e);
 		Assert.Equal((Error.Code.NotFound, false), (e.code, dma.IsConnected()));
-		Exec("UPDATE CONFIG SET VALUE='0' WHERE KEY='VERSION'");
+		Harness.Exec("UPDATE CONFIG SET VALUE='0' WHERE KEY='VERSION'");
 		CM.CurrenciesDM = null;
 		dma = Connect(out ConnectDataModel m, out e);
 		Assert.Equal((Error.Code.OldVersion, 0, null, false), (e.code, m.version, CM.CurrenciesDM, dma.IsConnected()));
-		Exec("DELETE FROM CONFIG WHERE KEY='ASSET_URL'");
+		Harness.Exec("DELETE FROM CONFIG WHERE KEY='ASSET_URL'");
 		dma = Connect(out m, out e);
 		Assert.Equal((Error.Code.Exception, null, false), (e.code, m, dma.IsConnected()));
 	}

@@ -54,17 +54,7 @@ public static class Harness
 		Dir = Directory.CreateTempSubdirectory("game").FullName;
 		Application.persistentDataPath = Dir;
 		AppConfig.dataModelPath = Path.Combine(Dir, "game.db");
-		using (SqliteConnection db = new SqliteConnection("Data Source=" + AppConfig.dataModelPath))
-		{
-			db.Open();
-			string schema = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "schema.sql"));
-			foreach (string sql in DefaultRows.Prepend(schema).Concat(rows))
-				using (SqliteCommand cmd = db.CreateCommand())
-				{
-					cmd.CommandText = sql;
-					cmd.ExecuteNonQuery();
-				}
-		}
+		Exec(DefaultRows.Prepend(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "schema.sql"))).Concat(rows).ToArray());
 		JsonObject seed = JsonNode.Parse(DefaultSeed).AsObject();
 		if (seedJson != null)
 			Merge(seed, JsonNode.Parse(seedJson).AsObject());
@@ -76,6 +66,21 @@ public static class Harness
 		Server.Start(port);
 		AppConfig.serverUrl = "http://127.0.0.1:" + port + "/";
 		Init = new GameObject("InitializationManager").AddComponent<InitializationManager>();
+	}
+
+	/// <summary>
+	/// Runs SQL on the game database.
+	/// </summary>
+	public static void Exec(params string[] sqls)
+	{
+		using SqliteConnection db = new SqliteConnection("Data Source=" + AppConfig.dataModelPath);
+		db.Open();
+		foreach (string sql in sqls)
+			using (SqliteCommand cmd = db.CreateCommand())
+			{
+				cmd.CommandText = sql;
+				cmd.ExecuteNonQuery();
+			}
 	}
 
 	/// <summary>
