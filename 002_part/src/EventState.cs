@@ -6,7 +6,7 @@ using System.Collections.Generic;
 public class EventState
 {
 	public int warState;
-	public int? myGuild;
+	public int myGuild;
 	public string lastSpecialDungeonId;
 	public Dictionary<string, SpecialDungeonState> specialDungeonState = new Dictionary<string, SpecialDungeonState>();
 

@@ -61,12 +61,7 @@ namespace UnityEngine
 			activeSelfField = value;
 			for (int i = 0; i < tree.Count; i++)
 			{
-				if (tree[i].activeInHierarchy == before[i]) continue;
-				foreach (var c in tree[i].comps.ToArray())
-				{
-					if (value) Host.Wake(c);
-					else if (c is Behaviour b && b.enabled) Host.Message(c, "OnDisable");
-				}
+				if (value && !before[i] && tree[i].activeInHierarchy) foreach (var c in tree[i].comps.ToArray()) Host.Wake(c);
 			}
 			if (!value) foreach (var c in Host.coroutines) if (!c.owner.gameObject.activeInHierarchy) c.done = true;
 		}

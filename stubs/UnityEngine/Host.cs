@@ -121,22 +121,14 @@ namespace UnityEngine
 
 		internal static void Wake(Component c)
 		{
-			if (c.destroyed) return;
-			if (!c.awoken)
-			{
-				c.awoken = true;
-				Message(c, "Awake");
-			}
-			if (c is Behaviour b && b.enabled && !c.destroyed && c.gameObject.activeInHierarchy) Message(c, "OnEnable");
+			if (c.destroyed || c.awoken) return;
+			c.awoken = true;
+			Message(c, "Awake");
 		}
 
 		static void Kill(Component c, bool wasActive)
 		{
-			if (c.awoken && wasActive)
-			{
-				if (c is Behaviour b && b.enabled) Message(c, "OnDisable");
-				Message(c, "OnDestroy");
-			}
+			if (c.awoken && wasActive) Message(c, "OnDestroy");
 			c.destroyed = true;
 			foreach (var co in coroutines) if (co.owner == (object)c) co.done = true;
 		}

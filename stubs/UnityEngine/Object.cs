@@ -48,18 +48,8 @@ namespace UnityEngine
 
 	public class Behaviour : Component
 	{
-		bool _enabled = true;
-		public bool enabled
-		{
-			get { return _enabled; }
-			set
-			{
-				if (_enabled == value) return;
-				_enabled = value;
-				if (awoken && go.activeInHierarchy) Host.Message(this, value ? "OnEnable" : "OnDisable");
-			}
-		}
-		internal bool isActiveAndEnabled => _enabled && !destroyed && go.activeInHierarchy;
+		public bool enabled { get; set; } = true;
+		internal bool isActiveAndEnabled => enabled && !destroyed && go.activeInHierarchy;
 	}
 
 	public class MonoBehaviour : Behaviour

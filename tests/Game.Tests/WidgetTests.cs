@@ -60,10 +60,10 @@ public class WidgetTests
 		Assert.False(border.enabled || fx.enableEmission || fx.isPlaying || glow.gameObject.activeSelf);
 		remark.hideBorderForNotTopPlayers(7);
 		Assert.True(border.enabled && fx.enableEmission && glow.gameObject.activeSelf);
-		// NONE shows neither; ATTACK guild options whatever the guild; DEFENSE by guild.
+		// NONE shows neither; ATTACK guild options whatever the guild; DEFENSE by guild (none sent: no guild).
 		foreach (var (war, guild, g, n) in new[] { (0, 0, false, false), (0, 4, false, false), (1, 0, true, false), (1, 4, true, false), (2, 0, false, true), (2, 4, true, false) })
 		{
-			H.Server.State["profile"]["eventState"] = new JsonObject { ["warState"] = war, ["myGuild"] = guild };
+			H.Server.State["profile"]["eventState"] = guild == 0 ? new JsonObject { ["warState"] = war } : new JsonObject { ["warState"] = war, ["myGuild"] = guild };
 			SessionManager.instance.Login(null);
 			Host.Frame();
 			PlayOptionsGuildHideController options = Options();
