@@ -25,6 +25,7 @@ public static class Program
 				+ "INSERT INTO GAME_DEFAULTS VALUES ('energy-recharge-rate','300');"
 				+ "INSERT INTO USER_RANK_CURVE VALUES (1,0,5),(2,100,10),(3,300,15);"
 				+ "INSERT INTO CURRENCIES VALUES ('energy','Energy','energy',300,60),('friend','Ally Jewels','friend',0,0);"
+				+ "INSERT INTO TUTORIAL_KEY_VALUE VALUES ('first-mission','1');"
 				+ "INSERT INTO GACHA_OFFERS VALUES ('allySummon',1,100,'friend',1,'','no','','','',0,0);";
 			cmd.ExecuteNonQuery();
 		}

@@ -1,13 +1,25 @@
 using UnityEngine;
 
 /// <summary>
-/// The ally selector screen: the ally count in its top bar and the ally chosen (null for none).
+/// The ally selector screen: the player's allies in its list once online, the ally count in its top
+/// bar and the ally chosen (null for none).
 /// </summary>
 public class AllySelectorController : MonoBehaviour
 {
+	public AllySelectorList allyList;
 	public UILabel allyCountLabel;
 	public UILabel selectedAllyLabel;
 	public FriendRecord selectedAlly;
+
+	void Start()
+	{
+		InitializationManager.instance.ExecuteOnState(InitializationManager.State.OnlineReady, delegate
+		{
+			allyList.SetAllies(UserProfileManager.instance.UserAllies);
+			allyList.ReloadData();
+			RefreshTopbar();
+		});
+	}
 
 	public void RefreshTopbar()
 	{

@@ -13,6 +13,7 @@ public class DataModel
 	public LoadingPrefabDataModel[] loadingPrefabDMs;
 	public List<CardParticlePrefabDataModel> cardParticlePrefabDMs;
 	public Dictionary<string, LocalizationDataModel> localizationDM = new Dictionary<string, LocalizationDataModel>();
+	public DataModelAccess access;
 
 	public ConstantsDataModel constantsDM
 	{
@@ -30,26 +31,55 @@ public class DataModel
 	}
 
 	/// <summary>
-	/// Loads from a connected database and makes the result current; null on success.
+	/// Loads from a connected database and makes the result current; null on success. The database
+	/// stays open in access for what screens read later.
 	/// </summary>
 	public static Error Load(DataModelAccess dma)
 	{
 		DataModel m = new DataModel();
-		List<CardDataModel> cards = null;
-		List<SpecialDungeonMissionDataModel> missions = null;
-		List<LoadingPrefabDataModel> prefabs = null;
-		List<LocalizationDataModel> texts = null;
-		Error error = dma.GetAllCards(out cards) ?? dma.GetAllSpecialDungeonMissions(out missions)
-			?? dma.GetAllLoadingPrefabs(out prefabs) ?? dma.GetAllCardParticlePrefabs(out m.cardParticlePrefabDMs)
-			?? dma.GetAllLocalizations(out texts);
+		List<CardDataModel> cards;
+		Error error = dma.GetAllCards(out cards);
 		if (error != null)
 		{
 			return error;
 		}
-		cards.ForEach(c => m.cardDMsById[c.id] = c);
-		missions.ForEach(d => m.specialDungeonMissionDMsById[d.id] = d);
-		texts.ForEach(t => m.localizationDM[t.key] = t);
+		List<SpecialDungeonMissionDataModel> missions;
+		error = dma.GetAllSpecialDungeonMissions(out missions);
+		if (error != null)
+		{
+			return error;
+		}
+		List<LoadingPrefabDataModel> prefabs;
+		error = dma.GetAllLoadingPrefabs(out prefabs);
+		if (error != null)
+		{
+			return error;
+		}
+		error = dma.GetAllCardParticlePrefabs(out m.cardParticlePrefabDMs);
+		if (error != null)
+		{
+			return error;
+		}
+		List<LocalizationDataModel> texts;
+		error = dma.GetAllLocalizations(out texts);
+		if (error != null)
+		{
+			return error;
+		}
+		foreach (CardDataModel card in cards)
+		{
+			m.cardDMsById[card.id] = card;
+		}
+		foreach (SpecialDungeonMissionDataModel mission in missions)
+		{
+			m.specialDungeonMissionDMsById[mission.id] = mission;
+		}
+		foreach (LocalizationDataModel text in texts)
+		{
+			m.localizationDM[text.key] = text;
+		}
 		m.loadingPrefabDMs = prefabs.ToArray();
+		m.access = dma;
 		current = m;
 		return null;
 	}

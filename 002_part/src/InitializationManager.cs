@@ -16,9 +16,15 @@ public class InitializationManager : Singleton<InitializationManager>
 
 	void Start()
 	{
+		// The tutorial step is read first: Connect caches the tutorial's table only while it runs.
+		TutorialState.Load();
 		ConnectDataModel connect;
 		DataModelAccess dma = new DataModelAccess();
-		Error error = dma.Connect(AppConfig.dataModelPath, out connect) ?? DataModel.Load(dma);
+		Error error = dma.Connect(AppConfig.dataModelPath, out connect);
+		if (error == null)
+		{
+			error = DataModel.Load(dma);
+		}
 		if (error != null)
 		{
 			Log.Error("Could not load the game data: " + error.message);
@@ -27,7 +33,9 @@ public class InitializationManager : Singleton<InitializationManager>
 		SessionManager.instance.Login(delegate(FuzionServer.Response response)
 		{
 			if (response.error != null)
+			{
 				return;
+			}
 			SaveLoad.AddNewUserId(UserProfileManager.instance.UserProfile.id);
 			Reach(State.OnlineReady);
 		});
@@ -36,17 +44,36 @@ public class InitializationManager : Singleton<InitializationManager>
 	public void ExecuteOnState(State s, Action action)
 	{
 		if (state >= s)
+		{
 			action();
+		}
 		else
+		{
 			queued.Add(new KeyValuePair<State, Action>(s, action));
+		}
 	}
 
 	private void Reach(State s)
 	{
 		state = s;
-		List<KeyValuePair<State, Action>> due = queued.FindAll(q => q.Key <= s);
-		queued.RemoveAll(q => q.Key <= s);
-		due.ForEach(q => q.Value());
+		List<KeyValuePair<State, Action>> due = new List<KeyValuePair<State, Action>>();
+		List<KeyValuePair<State, Action>> waiting = new List<KeyValuePair<State, Action>>();
+		foreach (KeyValuePair<State, Action> q in queued)
+		{
+			if (q.Key <= s)
+			{
+				due.Add(q);
+			}
+			else
+			{
+				waiting.Add(q);
+			}
+		}
+		queued = waiting;
+		foreach (KeyValuePair<State, Action> q in due)
+		{
+			q.Value();
+		}
 	}
 
 	/// <summary>

@@ -11,8 +11,8 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// The start as the game runs it: a fresh engine, a game database (schema.sql, DefaultRows and the
-/// test's rows), the server stand-in seeded with DefaultSeed merged with the test's JSON, and an
+/// The start as the game runs it: a fresh engine, a device that has done the tutorial, a game database
+/// (schema.sql, DefaultRows and the test's rows), the server stand-in seeded with DefaultSeed merged with the test's JSON, and an
 /// InitializationManager in the scene.
 /// </summary>
 public static class Harness
@@ -53,6 +53,8 @@ public static class Harness
 		TutorialState.CurrentStep = TutorialState.Step.Done;
 		Dir = Directory.CreateTempSubdirectory("game").FullName;
 		Application.persistentDataPath = Dir;
+		// A player who has done the tutorial; a test of a new player deletes this.
+		File.WriteAllText(Path.Combine(Dir, "tutorial.octo"), "Done");
 		AppConfig.dataModelPath = Path.Combine(Dir, "game.db");
 		Exec(DefaultRows.Prepend(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "schema.sql"))).Concat(rows).ToArray());
 		JsonObject seed = JsonNode.Parse(DefaultSeed).AsObject();

@@ -147,12 +147,11 @@ public class ListTests
 		AllySelectorController ctl = root.AddComponent<AllySelectorController>();
 		ctl.allyCountLabel = Harness.Label(root, "Count", "{0}/{1}");
 		ctl.selectedAllyLabel = Harness.Child<UILabel>(root, "Selected");
-		AllySelectorList list = List<AllySelectorList>(root, SocialRow());
-		list.SetAllies(UserProfileManager.instance.UserAllies);
-		list.ReloadData();
+		AllySelectorList list = ctl.allyList = List<AllySelectorList>(root, SocialRow());
 		Host.Frame();
 		SocialListItem[] rows = Rows<SocialListItem>(root);
 		Assert.Equal("Ann,Tom,Ivy,Gus", Names(root));
+		Assert.Equal("4/5", ctl.allyCountLabel.text);
 		Assert.Equal(("+5", "drake"), (rows[0].rewardLabel.text, rows[0].leaderSprite.spriteName));
 
 		Click(rows[0]);
@@ -197,18 +196,37 @@ public class ListTests
 		Assert.Empty(Host.exceptions);
 	}
 
-	[Fact]
-	public void CardSelectorKeepsTheLatestPicksAndConfirmsRareOnes()
+	// The selector scene, pushed with its model as the previous scene does it.
+	static CardSelectorController Selector(UserCard[] cards, int max)
 	{
-		Harness.Start("{\"profile\":{" + OwnedCards + "}}", CardRows);
+		CardSelectorDataModel model = new CardSelectorDataModel();
+		model.SetupCards(null, max, cards.ToList(), CardSelectorDataModel.Mode.ForSocialRaidboss);
+		model.SetupAppearance(buttonLabel: "Reinforce", buttonCentered: true);
+		model.SetPreviousCard(cards[1]);
+		model.SetupTransition(SceneTransitionManager.Scene.CardEquipScene, false);
+		SceneTransitionManager.PushToScene(SceneTransitionManager.Scene.CardSelectorScene, model);
 		GameObject root = new GameObject("Panel");
 		CardSelectorController ctl = root.AddComponent<CardSelectorController>();
 		ctl.proceedButton = Harness.Child<ButtonController>(root, "Proceed");
 		ctl.proceedButton.Background = Harness.Child<UISprite>(ctl.proceedButton.gameObject, "Bg");
-		CardSelectorList list = ctl.cardList = List<CardSelectorList>(root, CardRow());
+		Harness.Child<UILabel>(ctl.proceedButton.gameObject, "Label");
+		(ctl.proceedButton.target, ctl.proceedButton.functionName) = (root, "OnProceedButton");
+		ctl.proceedButton.transform.localPosition = new Vector3(100, -300, 0);
+		ctl.cardList = List<CardSelectorList>(root, CardRow());
+		Host.Frame();
+		return ctl;
+	}
+
+	[Fact]
+	public void CardSelectorKeepsTheLatestPicksAndConfirmsRareOnes()
+	{
+		Harness.Start("{\"profile\":{" + OwnedCards + "}}", CardRows);
 		UserCard[] cards = UserProfileManager.instance.UserProfile.ownedCards.Values.OrderBy(c => c.id).ToArray();
-		list.SetPrevCard(cards[1]);
-		list.SetUserCards(cards, 2);
+		CardSelectorController ctl = Selector(cards, 2);
+		CardSelectorList list = ctl.cardList;
+		GameObject root = ctl.gameObject;
+		Assert.Equal(("Reinforce", new Vector3(0, -300, 0), Color.gray), (ctl.proceedButton.GetComponentInChildren<UILabel>().text,
+			ctl.proceedButton.transform.localPosition, ctl.proceedButton.Background.color));
 		CardSliceListItem[] rows = Rows<CardSliceListItem>(root);
 		Assert.Equal(CardNames, rows.Select(r => r.nameLabel.text));
 		Assert.Equal(new[] { false, true, false, false }, rows.Select(r => r.previousIndicator.activeSelf));
@@ -242,10 +260,18 @@ public class ListTests
 		Assert.Empty(PopupManager.shown);
 		Assert.Equal("Orc", Picked());
 
+		// Proceeding hands the picks to the next scene; the selector leaves the stack.
+		Click(ctl.proceedButton);
+		var done = (CardSelectorDataModel)SceneTransitionManager.CurrentSceneDM.payload;
+		Assert.Equal(("CardEquipScene", "Orc"), (Application.loadedLevelName, done.selected.Single().cardDM.name));
+		Assert.Null(SceneTransitionManager.CurrentSceneDM._previous);
+
 		// With no picks allowed the list only shows the cards.
-		list.SetUserCards(cards, 0);
+		UnityEngine.Object.Destroy(root);
+		Host.Frame();
+		root = Selector(cards, 0).gameObject;
 		Rows<CardSliceListItem>(root).ToList().ForEach(r => Click(r));
-		Assert.Equal("Orc", Picked());
+		Assert.Empty(root.GetComponent<CardSelectorController>().cardList.GetSelectedUserCards());
 		Assert.Empty(Host.exceptions);
 	}
 

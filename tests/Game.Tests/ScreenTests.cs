@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
 using UnityEngine;
@@ -12,6 +13,7 @@ public class ScreenTests
 		"INSERT INTO WORLDS VALUES (1,'World','w')",
 		"INSERT INTO REGIONS VALUES (1,'Fire Peak','d',3,'e',1),(2,'Water Way','d',1,'e',1)",
 		"INSERT INTO MISSIONS VALUES (1,'Gate',5,0,1),(2,'Lair',5,1,1),(3,'Old\nMine',5,0,1),(4,'Ford',5,0,2),(5,'Falls',5,0,2)",
+		"INSERT INTO TUTORIAL_KEY_VALUE VALUES ('a','b')",
 	};
 	const string Seed = @"{""profile"":{""stats"":{""highestMissionId"":2},""decks"":[{""name"":""D"",""cards"":[1,2,3,4,5,6,7,8,9]}]}}";
 
@@ -22,10 +24,32 @@ public class ScreenTests
 		return t;
 	}
 
-	// The mission map scene: the list under a 0.01-scaled UI root, a row prefab, the map controller.
-	static MissionListController Scene(string seed = null, bool offer = false)
+	// A region as the map prefab holds it: built inactive, woken when its references are set.
+	static MissionListRegionController Region(GameObject map)
 	{
-		Harness.Start(Seed, Map.Append("INSERT INTO FEATURES VALUES ('generalOffer','o','1',1," + (offer ? 1 : 0) + ")").ToArray());
+		GameObject go = Node(map, "Region").gameObject;
+		go.SetActive(false);
+		MissionListRegionController r = go.AddComponent<MissionListRegionController>();
+		r.label = Harness.Child<UILabel>(go, "Label");
+		r.labelBackground = Harness.Child<UISprite>(go, "LabelBg");
+		r.button = Harness.Child<BoxCollider>(go, "Button").transform;
+		r.marker = Harness.Child<Animation>(go, "Marker").transform;
+		r.building = Node(go, "Building");
+		r.building.localPosition = new Vector3(0, 2, 0);
+		r.cameraTarget = Node(go, "Target");
+		r.cameraTarget.position = new Vector3(5, 5, 0);
+		go.SetActive(true);
+		return r;
+	}
+
+	// The mission map scene: the list under a 0.01-scaled UI root, a row prefab, the map controller and its
+	// two regions. A new player's device holds no tutorial step.
+	static MissionListController Scene(string seed = null, bool offer = false, bool newPlayer = false)
+	{
+		Harness.Setup(Seed, Map.Append("INSERT INTO FEATURES VALUES ('generalOffer','o','1',1," + (offer ? 1 : 0) + ")").ToArray());
+		if (newPlayer)
+			File.Delete(Path.Combine(Harness.Dir, "tutorial.octo"));
+		Harness.Online();
 		if (seed != null)
 			Profile(seed);
 		GameObject ui = new GameObject("UI");
@@ -56,6 +80,8 @@ public class ScreenTests
 		MissionListController map = new GameObject("Map").AddComponent<MissionListController>();
 		map.missionList = list;
 		map.mapCamera = Node(map.gameObject, "MapCamera");
+		map.mapCamera.position = new Vector3(1, 1, 0);
+		map.regions = new[] { Region(map.gameObject), Region(map.gameObject) };
 		return map;
 	}
 
@@ -152,62 +178,64 @@ public class ScreenTests
 	}
 
 	[Fact]
-	public void RegionsTakeTheirMissionsAndFocusTheList()
+	public void RegionsTakeTheWorldOfTheNextMissionAndZoom()
 	{
 		MissionListController map = Scene();
-		// A prefab's region: built inactive, woken when its references are set.
-		var regions = new Dictionary<int, MissionListRegionController>();
-		foreach (MissionDataModel m in Missions())
-		{
-			if (!regions.ContainsKey(m.regionId))
-			{
-				GameObject go = Node(map.gameObject, "Region").gameObject;
-				go.SetActive(false);
-				MissionListRegionController r = regions[m.regionId] = go.AddComponent<MissionListRegionController>();
-				r.label = Harness.Child<UILabel>(go, "Label");
-				r.labelBackground = Harness.Child<UISprite>(go, "LabelBg");
-				r.button = Harness.Child<BoxCollider>(go, "Button").transform;
-				r.marker = Harness.Child<Animation>(go, "Marker").transform;
-				r.building = Node(go, "Building");
-				r.building.localPosition = new Vector3(0, 2, 0);
-				r.cameraTarget = Node(go, "Target");
-				r.cameraTarget.position = new Vector3(5, 5, 0);
-				go.SetActive(true);
-				r.SetRegionDataModel(m.regionDM);
-			}
-			if (m.id <= 3)
-				regions[m.regionId].AddMission(m);
-			else
-				regions[m.regionId].SkipMission(m);
-		}
-		foreach (MissionListRegionController r in regions.Values)
-			r.NoMoreMissions();
-		MissionListRegionController fire = regions[1];
-		Assert.False(regions[2].gameObject.activeSelf);
-		Assert.Equal(2, regions[2].GetTotalMissionCount());
+		Host.Frame();
+		// The next mission (3) lies in Fire Peak; Water Way's missions lie past it, so they are only counted.
+		MissionListRegionController fire = map.regions[0], water = map.regions[1];
 		Assert.Equal(new[] { 3, 2, 1 }, fire.GetMissions().Select(m => m.id));
-		Assert.Equal("Fire Peak", fire.label.text);
+		Assert.Equal(("Fire Peak", "Water Way"), (fire.label.text, water.label.text));
 		Assert.Equal(9 * 22 + 50f, fire.labelBackground.transform.localScale.x);
-		Assert.False(fire.building.gameObject.activeSelf);
+		Assert.False(water.gameObject.activeSelf || fire.building.gameObject.activeSelf);
+		Assert.Equal(2, water.GetTotalMissionCount());
+		Assert.True(water.WorldEnd && !fire.WorldEnd);
+		Assert.True(fire.marker.GetComponent<Animation>().isPlaying && fire.button.GetComponent<Collider>().enabled);
 
-		fire.WorldEnd = true;
 		fire.SendMessage("OnRegionButton");
 		Host.Frames(12);
 		Assert.Equal(new Vector3(5, 5, 0), map.mapCamera.position);
 		Assert.True(fire.building.gameObject.activeSelf && fire.building.localPosition == new Vector3(0, 2, 0));
 		Assert.False(fire.button.gameObject.activeSelf);
-		Assert.Equal(0f, fire.label.alpha);
-		Assert.Equal(-1f, fire.marker.localPosition.y);
+		Assert.Equal((0f, -1f), (fire.label.alpha, fire.marker.localPosition.y));
 		Assert.Equal("Fire Peak", map.missionList.missionLabel.text);
 		Assert.Equal("2 of 3", map.missionList.completionLabel.text);
-		Assert.True(Row(map.missionList, 0).worldEnd);
 
-		fire.MakeActiveRegion();
-		Assert.True(fire.marker.GetComponent<Animation>().isPlaying);
-		fire.DisableForTutorial();
-		Assert.False(fire.button.GetComponent<Collider>().enabled);
-		Assert.Equal(0.5f, fire.label.alpha);
+		// The list's back button zooms out: the button and label come back, the building sinks and goes.
+		ButtonController back = Harness.Child<ButtonController>(map.missionList.gameObject, "Back");
+		(back.target, back.functionName) = (map.gameObject, "OnBackButton");
+		back.SendMessage("OnClick");
+		Host.Frames(12);
+		Assert.Equal(new Vector3(1, 1, 0), map.mapCamera.position);
+		Assert.True(fire.button.gameObject.activeSelf);
+		Assert.Equal((1f, 0f), (fire.label.alpha, fire.marker.localPosition.y));
+		Assert.False(fire.building.gameObject.activeSelf);
 		Assert.Empty(Host.exceptions);
+	}
+
+	[Fact]
+	public void ANewPlayerBeginsTheTutorialAndTheDeviceKeepsItsStep()
+	{
+		MissionListController map = Scene(@"{""stats"":{""highestMissionId"":0,""cardSlots"":50}}", newPlayer: true);
+		Host.Frame();
+		// The start caches the tutorial's table; the map leaves only the next mission's region enabled.
+		Assert.Equal((TutorialState.Step.MissionSelect1, "b"), (TutorialState.CurrentStep, CacheManager.tutorialKeyValueDM["a"]));
+		MissionListRegionController fire = map.regions[0], water = map.regions[1];
+		Assert.True(fire.button.GetComponent<Collider>().enabled);
+		Assert.False(water.button.GetComponent<Collider>().enabled);
+		Assert.Equal(0.5f, water.label.alpha);
+		fire.SendMessage("OnRegionButton");
+		Host.Frames(12);
+		Assert.True(map.missionList.tutorialGlow.activeInHierarchy);
+		Row(map.missionList, 0).SendMessage("OnClick");
+		Assert.Equal("MissionScene", Application.loadedLevelName);
+		Assert.Empty(Host.exceptions);
+
+		// The next start on this device reads the step the mission advanced to.
+		Host.Reset();
+		Harness.Init = new GameObject("InitializationManager").AddComponent<InitializationManager>();
+		Harness.Online();
+		Assert.Equal(TutorialState.Step.MeetWanderer, TutorialState.CurrentStep);
 	}
 
 	static string Deck(string cards, int slots = 50)
