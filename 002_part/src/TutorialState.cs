@@ -16,10 +16,14 @@ public static class TutorialState
 		get { return CurrentStep == Step.Done; }
 	}
 
+	private static string FilePath
+	{
+		get { return Application.persistentDataPath + "/tutorial.octo"; }
+	}
+
 	public static void Load()
 	{
-		string path = Application.persistentDataPath + "/tutorial.octo";
-		CurrentStep = File.Exists(path) ? ParseUtility.ParseEnumEx<Step>(File.ReadAllText(path).Trim(), path) : Step.MissionSelect1;
+		CurrentStep = File.Exists(FilePath) ? ParseUtility.ParseEnumEx<Step>(File.ReadAllText(FilePath).Trim(), FilePath) : Step.MissionSelect1;
 	}
 
 	public static void Advance()
@@ -27,7 +31,7 @@ public static class TutorialState
 		if (!IsDone)
 		{
 			CurrentStep++;
-			File.WriteAllText(Application.persistentDataPath + "/tutorial.octo", CurrentStep.ToString());
+			File.WriteAllText(FilePath, CurrentStep.ToString());
 		}
 	}
 }

@@ -56,14 +56,10 @@ namespace UnityEngine
 		public void SetActive(bool value)
 		{
 			if (activeSelfField == value) return;
-			var tree = GetComponentsInChildren<Transform>(true).Select(t => t.gameObject).ToList();
-			var before = tree.Select(g => g.activeInHierarchy).ToList();
 			activeSelfField = value;
-			for (int i = 0; i < tree.Count; i++)
-			{
-				if (value && !before[i] && tree[i].activeInHierarchy) foreach (var c in tree[i].comps.ToArray()) Host.Wake(c);
-			}
-			if (!value) foreach (var c in Host.coroutines) if (!c.owner.gameObject.activeInHierarchy) c.done = true;
+			// Before this, nothing below was active; an Awake may deactivate what comes after it.
+			if (value) foreach (var t in GetComponentsInChildren<Transform>()) { if (t.gameObject.activeInHierarchy) foreach (var c in t.gameObject.comps.ToArray()) Host.Wake(c); }
+			else foreach (var c in Host.coroutines) if (!c.owner.gameObject.activeInHierarchy) c.done = true;
 		}
 
 		public void SetActiveRecursively(bool state)
