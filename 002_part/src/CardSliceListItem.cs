@@ -2,8 +2,8 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// One card row. A click on a selectable row runs selectAction; the row marks the card it would
-/// replace (SetPrevCard) and whether it is selected.
+/// One card row. A click on a selectable row runs selectAction; the row marks the kind of card it
+/// would replace (SetPrevCard) and whether it is selected.
 /// </summary>
 public class CardSliceListItem : MonoBehaviour
 {
@@ -34,7 +34,7 @@ public class CardSliceListItem : MonoBehaviour
 		this.userCard = userCard;
 		nameLabel.text = userCard.cardDM.name;
 		cardSprite.spriteName = userCard.cardDM.assetName;
-		previousIndicator.SetActive(userCard == prevCard);
+		previousIndicator.SetActive(prevCard != null && userCard.cardDM == prevCard.cardDM);
 	}
 
 	public UserCard GetUserCard()

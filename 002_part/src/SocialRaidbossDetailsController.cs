@@ -62,6 +62,7 @@ public class SocialRaidbossDetailsController : SceneController
 				creatureNameLabel.text = userCard.cardDM.name;
 
 				userAvatar.ChangeAsset(userCard.cardDM.assetName, userCard.cardDM.bundleId);
+				currentCard = userCard;
 			}
 			else
 			{

@@ -202,9 +202,14 @@ public class ListTests
 		CardSelectorDataModel model = new CardSelectorDataModel();
 		model.SetupCards(null, max, cards.ToList(), CardSelectorDataModel.Mode.ForSocialRaidboss);
 		model.SetupAppearance(buttonLabel: "Reinforce", buttonCentered: true);
-		model.SetPreviousCard(cards[1]);
 		model.SetupTransition(SceneTransitionManager.Scene.CardEquipScene, false);
 		SceneTransitionManager.PushToScene(SceneTransitionManager.Scene.CardSelectorScene, model);
+		return SelectorScene();
+	}
+
+	// The selector scene's objects, started on the pushed model.
+	internal static CardSelectorController SelectorScene()
+	{
 		GameObject root = new GameObject("Panel");
 		CardSelectorController ctl = root.AddComponent<CardSelectorController>();
 		ctl.proceedButton = Harness.Child<ButtonController>(root, "Proceed");
@@ -229,7 +234,7 @@ public class ListTests
 			ctl.proceedButton.transform.localPosition, ctl.proceedButton.Background.color));
 		CardSliceListItem[] rows = Rows<CardSliceListItem>(root);
 		Assert.Equal(CardNames, rows.Select(r => r.nameLabel.text));
-		Assert.Equal(new[] { false, true, false, false }, rows.Select(r => r.previousIndicator.activeSelf));
+		Assert.DoesNotContain(rows, r => r.previousIndicator.activeSelf);
 		string Picked() => string.Join(",", list.GetSelectedUserCards().Select(c => c.cardDM.name));
 
 		Click(rows[0]);

@@ -307,7 +307,9 @@ public class PopupTests
 
 	static SocialRaidbossDetailsController Details(string info)
 	{
-		Harness.Start(@"{""profile"":{""socialRaidboss"":" + info + "}}", Card, Asset);
+		// The player owns an Orc and an Imp.
+		Harness.Start(@"{""profile"":{""ownedCards"":{""2"":{""id"":2,""cardId"":7}},""socialRaidboss"":" + info + "}}",
+			Card, Asset, "INSERT INTO cards VALUES (1,'Orc',1,1,0,0,1,10,5,5,10,10,'imp')");
 		SceneTransitionManager.PushToScene(Scene.SocialRaidbossScene);
 		GameObject g = new GameObject("SocialRaidboss");
 		var d = g.AddComponent<SocialRaidbossDetailsController>();
@@ -333,7 +335,10 @@ public class PopupTests
 		d.gameObject.SendMessage("OnChangeCard");
 		var sel = (CardSelectorDataModel)SceneTransitionManager.CurrentSceneDM;
 		Assert.Equal("CardSelectorScene", Application.loadedLevelName);
-		Assert.Equal((1, 1L, "Proceed", Scene.CardEquipScene), (sel.maxSelections, sel.cards.Single().id, sel.buttonLabel, sel.nextScene));
+		Assert.Equal((1, 2, "Proceed", Scene.CardEquipScene), (sel.maxSelections, sel.cards.Count, sel.buttonLabel, sel.nextScene));
+		// The selector marks the row of the creature being replaced.
+		CardSliceListItem[] rows = ListTests.SelectorScene().GetComponentsInChildren<CardSliceListItem>();
+		Assert.Equal("Imp", rows.Single(r => r.previousIndicator.activeSelf).nameLabel.text);
 
 		d = Details(@"{""ranked"":false}");
 		Assert.True(d.youAreNotElements.activeSelf);
