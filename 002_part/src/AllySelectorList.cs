@@ -144,7 +144,7 @@ public class AllySelectorList: UIDraggableCamera {
         }
         instance.parent = transform.parent;
         // Row i is centred at -(i + 0.5) * rowHeight; with rowHeight 100, row 2 sits at y = -250.
-        instance.localPosition = new Vector3(rowPrefab.localPosition.x, -i * rowHeight - rowHeight / 2f, rowPrefab.localScale.z);
+        instance.localPosition = new Vector3(rowPrefab.localPosition.x, -i * rowHeight - rowHeight / 2f, rowPrefab.localPosition.z);
         instance.localScale = rowPrefab.localScale;
 
         // Modify the drag camera to move this scrolling object.

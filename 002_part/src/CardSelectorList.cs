@@ -88,7 +88,7 @@ public class CardSelectorList : UIDraggableCamera {
             instance = Instantiate(rowPrefab) as Transform;
         }
         instance.parent = transform.parent;
-        instance.localPosition = new Vector3(rowPrefab.localPosition.x, -i * rowHeight - rowHeight / 2f, rowPrefab.localScale.z);
+        instance.localPosition = new Vector3(rowPrefab.localPosition.x, -i * rowHeight - rowHeight / 2f, rowPrefab.localPosition.z);
         instance.localScale = rowPrefab.localScale;
 
         // Modify the drag camera to move this scrolling object.
@@ -239,7 +239,7 @@ public class CardSelectorList : UIDraggableCamera {
                     CardSliceListItem csli = row.GetComponent<CardSliceListItem>();
                     if (csli.GetUserCard() == formerlySelectedCard) {
                         csli.SetSelected(false);
-                        return;
+                        break;
                     }
                 }
             }

@@ -136,11 +136,13 @@ public class ChangeDeckNamePopupController : PopupController
                             {
                                 // Retornamos el estado a como estaba el popup
                                 DoneButton.Enable(true); // Habilitamos el done button nuevamente
+                                PopupManager.ShowPopup(PopupDataModel.OkWithDismiss("Warning!", string.Format("The deck name could not be changed. Reference: {0}", response.error.code)));
+                                showingError = true;
                             }
 
                             // With favourite also pending, the favourite reply closes the popup
-                            // instead.
-                            if (!FavoriteIndicator.activeSelf)
+                            // instead. After a refused rename the popup stays open.
+                            if (!FavoriteIndicator.activeSelf && !showingError)
                             {
                                 PopupManager.DestroyPopup(aso);
                             }

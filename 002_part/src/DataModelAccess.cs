@@ -880,8 +880,7 @@ public class DataModelAccess : AccessBase
 				constantsDataModel.minigameMissFactor = Convert.ToSingle(reader.GetString(1));
 				break;
 			case "stranger-turn-encounter-chance":
-				// Both stranger keys write the same field, so whichever row comes later wins.
-				constantsDataModel.strangerNoAllyEncounterRate = Convert.ToSingle(reader.GetString(1));
+				constantsDataModel.strangerEncounterRate = Convert.ToSingle(reader.GetString(1));
 				break;
 			case "stranger-turn-encounter-chance-no-friend":
 				constantsDataModel.strangerNoAllyEncounterRate = Convert.ToSingle(reader.GetString(1));
@@ -1293,9 +1292,10 @@ public class DataModelAccess : AccessBase
 		string name = reader.GetString(2);
 		CardDataModel cardDM = null;
 		if(type == RewardDataModel.Type.Card) {
-			// Card rewards store the card id in the name column. If the lookup fails, cardDM stays
-			// null.
-			this.GetSingleCard(Convert.ToInt32(name), out cardDM);
+			// Card rewards store the card id in the name column. A failed lookup fails the read.
+			Error error = this.GetSingleCard(Convert.ToInt32(name), out cardDM);
+			if (error != null)
+				throw new Exception(error.message);
 		}
 		return new EventPointsRewardDataModel {
 			requiredPts = reader.GetInt32(0),
@@ -1533,7 +1533,9 @@ public class DataModelAccess : AccessBase
 		all.quantity = Convert.ToInt32(reader.GetString(i++));
 		friendInviteRewardDataModel = all;
 		if(friendInviteRewardDataModel.type == RewardDataModel.Type.Card) {
-			this.GetSingleCard(Convert.ToInt32(friendInviteRewardDataModel.name), out friendInviteRewardDataModel.cardDM);
+			Error error = this.GetSingleCard(Convert.ToInt32(friendInviteRewardDataModel.name), out friendInviteRewardDataModel.cardDM);
+			if (error != null)
+				throw new Exception(error.message);
 		}
 		return friendInviteRewardDataModel;
 	}

@@ -110,7 +110,7 @@ public class ConstantsDataModel
 
 	public int energyRechargeRate, maxOwnedCards, allyEncounterRewardFriendCurrency, strangerEncounterRewardFriendCurrency;
 	public int maxUserCardsPossible, ratingPromptMissionId, friendMissionRewardRefreshHours, maxLoadedAssetBundles;
-	public float minigameCriticalFactor, minigameMissFactor, strangerNoAllyEncounterRate, allyEncounterRate;
+	public float minigameCriticalFactor, minigameMissFactor, strangerEncounterRate, strangerNoAllyEncounterRate, allyEncounterRate;
 	public float inboxRefreshInterval, alliesRefreshInterval, throwInchesThreshold, throwTabletSpeedThreshold;
 	public float throwTabletDistanceThreshold, throwPhoneSpeedThreshold, throwPhoneDistanceThreshold, maxLoadedAssetBundleCheckDelay;
 	public string feedbackUrl, ratingPromptIOSUrl, ratingPromptAndroidUrl;

@@ -141,7 +141,7 @@ public class DungeonProgress : MonoBehaviour
 		focusPoints.Add(youAreHere.localPosition);
 		if(floor > 1)
 			focusPoints.Add(spots[floor-2].localPosition);
-		if(floor < numFloors) {
+		if(floor <= numFloors) {
 			focusPoints.Add(spots[floor].localPosition);
 			focusPoints.Add(spots[floor].localPosition);
 		}

@@ -108,7 +108,7 @@ public class InboxList : UIDraggableCamera {
 
 		row.parent = this.transform.parent;
 		// Row i is centred half a row below its top edge: with height 40, row 2 sits at y = -100.
-		row.localPosition = new Vector3(this.rowPrefab.localPosition.x, -i*this.rowHeight - this.rowHeight/2.0f,	this.rowPrefab.localScale.z);
+		row.localPosition = new Vector3(this.rowPrefab.localPosition.x, -i*this.rowHeight - this.rowHeight/2.0f,	this.rowPrefab.localPosition.z);
 		row.localScale = this.rowPrefab.localScale;
 
 		UIDragCamera[] dragCameras = row.GetComponentsInChildren<UIDragCamera>();

@@ -185,6 +185,11 @@ public class MissionListRegionController : MonoBehaviour
             if (focused)
             {
                 building.transform.localPosition = buildingEndLocation;
+                if (!zoomed)
+                {
+                    building.gameObject.SetActive(false);
+                    building.gameObject.SetChildrenActiveRecursively(false);
+                }
             }
         }
     }

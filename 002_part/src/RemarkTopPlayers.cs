@@ -54,9 +54,9 @@ public class RemarkTopPlayers : MonoBehaviour
 	}
 
 	private void showBorder(){
-		UIWidget[] widgets = GetComponentsInChildren<UIWidget> ();
-		Collider[] colliders = GetComponentsInChildren<Collider> ();
-		ParticleSystem[] particles = GetComponentsInChildren<ParticleSystem> ();
+		UIWidget[] widgets = GetComponentsInChildren<UIWidget> (true);
+		Collider[] colliders = GetComponentsInChildren<Collider> (true);
+		ParticleSystem[] particles = GetComponentsInChildren<ParticleSystem> (true);
 		Animation[] animations = GetComponentsInChildren<Animation> (true);
 		foreach (UIWidget w in widgets) {
 			w.enabled = true;

@@ -23,6 +23,11 @@ public class SocialRaidbossMainMenuController : MonoBehaviour
 		}
 	}
 
+	private void OnDestroy()
+	{
+		Singleton<RaidBossManager>.instance.OnListUpdated -= ShowGlowIAmRaidBoss;
+	}
+
 
 	public void OnR_PVPClick()
 	{

@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 
 public class SyncDice : ActionLogEntry
@@ -17,6 +18,6 @@ public class SyncDice : ActionLogEntry
     public override string PackForServer()
     {
         // After who, fields are joined with ", ", as in "10,4, 2, 3.5".
-        return string.Format("{0}, {1}, {2}", base.PackForServer(), dicePos, diceValue);
+        return string.Format(CultureInfo.InvariantCulture, "{0}, {1}, {2}", base.PackForServer(), dicePos, diceValue);
     }
 }

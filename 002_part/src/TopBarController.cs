@@ -101,7 +101,7 @@ public class TopBarController : MonoBehaviour
 		// alternate, because two Show calls in a row move the panel twice.
 		Vector3 newOffDelta = offDelta *-1;
 		Log.Debug("To: {0},{1},{2}", newOffDelta.x, newOffDelta.y, newOffDelta.z);
-		HOTween.To(panel.transform, 1, "localPosition", newOffDelta, true);
+		HOTween.To(panel.transform, tweenTime, "localPosition", newOffDelta, true);
 	}
 
 
@@ -110,6 +110,6 @@ public class TopBarController : MonoBehaviour
 	{
 		Vector3 newOffDelta = offDelta;
 		Log.Debug("To: {0},{1},{2}", newOffDelta.x, newOffDelta.y, newOffDelta.z);
-		HOTween.To(panel.transform, 1, "localPosition", newOffDelta, true);
+		HOTween.To(panel.transform, tweenTime, "localPosition", newOffDelta, true);
 	}
 }

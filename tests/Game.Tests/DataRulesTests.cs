@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
@@ -27,6 +28,12 @@ public class DataRulesTests
 		log.Add(new SyncDice(T.SyncDice, W.Server, 3.5f, 2));
 		Assert.Equal(8, log.Count);
 		Assert.Equal("[[1,1,2,1,3,0],[2,3,1,7,4],[2,1,0,7],[3,1,0,7,2],[4,2,0,7,3,2],[5,1,0,7,5],[9,1,0,7,6],[10,4, 2, 3.5]]", log.PackForServer());
+		// A device whose locale writes decimals with a comma packs the same.
+		CultureInfo culture = CultureInfo.CurrentCulture, comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+		comma.NumberFormat.NumberDecimalSeparator = ",";
+		CultureInfo.CurrentCulture = comma;
+		Assert.EndsWith("[10,4, 2, 3.5]]", log.PackForServer());
+		CultureInfo.CurrentCulture = culture;
 		log.Clear();
 		Assert.Equal("[]", log.PackForServer());
 		log.Add(new SyncDice(T.SyncDice, W.Server, 1, 1));

@@ -89,6 +89,19 @@ public class PopupTests
 		Assert.False(UICamera.IsBlockingInput());
 		Assert.Equal("Rex 1", UserProfileManager.instance.UserProfile.decks[1].name);
 
+		// Refused (the server's state moved on): the reason is shown and the popup stays.
+		Harness.Server.State["rev"] = 7L;
+		d = open();
+		done(d, "Rex 2");
+		Host.Frame();
+		Assert.Equal("The deck name could not be changed. Reference: OutOfSync", PopupManager.CurrentPopupDM?.message);
+		PopupManager.CurrentPopupDM.Press("OK");
+		Assert.Same(d.aso, PopupManager.CurrentPopupDM);
+		Assert.True(On(d.DoneButton) && !UICamera.IsBlockingInput());
+		d.gameObject.SendMessage("OnDismissButton");
+		Host.Frame();
+		Assert.Equal("Rex 1", (string)deck["name"]);
+
 		d = open();
 		Click(d.favoriteButton);
 		done(d, "Hero");

@@ -54,12 +54,13 @@ public class WidgetTests
 		UISprite border = H.Child<UISprite>(row, "Border");
 		ParticleSystem fx = H.Child<ParticleSystem>(row, "Fx");
 		Animation glow = H.Child<Animation>(row, "Glow");
+		UISprite spark = H.Child<UISprite>(glow.gameObject, "Spark");
 		Host.Frame();
 		Assert.Equal((true, true, true, true), (border.enabled, fx.enableEmission, fx.isPlaying, glow.gameObject.activeSelf));
 		remark.hideBorderForNotTopPlayers(8);
 		Assert.False(border.enabled || fx.enableEmission || fx.isPlaying || glow.gameObject.activeSelf);
 		remark.hideBorderForNotTopPlayers(7);
-		Assert.True(border.enabled && fx.enableEmission && glow.gameObject.activeSelf);
+		Assert.True(border.enabled && fx.enableEmission && glow.gameObject.activeSelf && spark.enabled);
 		// NONE shows neither; ATTACK guild options whatever the guild; DEFENSE by guild (none sent: no guild).
 		foreach (var (war, guild, g, n) in new[] { (0, 0, false, false), (0, 4, false, false), (1, 0, true, false), (1, 4, true, false), (2, 0, false, true), (2, 4, true, false) })
 		{
@@ -256,7 +257,7 @@ public class WidgetTests
 		Assert.Equal(("Floor 2: 3/4", Affinity.Fire, "11010"), (p.label.text, p.affinity, lit()));
 		Assert.True(p.youAreHere.localPosition == new Vector3(240, 80, 0) && p.curDotLine.localScale == new Vector3(80, 16, 1));
 		p.FocusOnProgress(false);
-		Assert.True(focus.transform.localPosition == new Vector3(-120, -40, 0));
+		Assert.True(focus.transform.localPosition == new Vector3(-180, -100, 0));
 		p.SetProgress(-2, 5, 9, false);
 		Assert.Equal(("Floor 1: 1/2", "10000"), (p.label.text, lit()));
 		Assert.True(p.youAreHere.localPosition == Vector3.zero);
