@@ -6,15 +6,15 @@ public class LanvetixOut
 {
     public LanvetixOut() { }
 
-    public string capturaPath(string ruta)
+    public string FileMD5(string path)
     {
-        return JogoArchivo(ruta);
+        return HashFile(path);
     }
 
     /// <summary>
     /// Reads in blocks so the whole file never sits in memory.
     /// </summary>
-    private string JogoArchivo(string path)
+    private string HashFile(string path)
     {
         long totalBytes = 0;
         using (var stream = File.OpenRead(path))
@@ -43,12 +43,12 @@ public class LanvetixOut
 
                 // Hash can only be read after the zero-length TransformFinalBlock call, which
                 // closes the MD5 state without adding bytes.
-                return makeJogoLegible(algo.Hash);
+                return ToHex(algo.Hash);
             }
         }
     }
 
-    private string makeJogoLegible(byte[] hashBytes)
+    private string ToHex(byte[] hashBytes)
     {
         // MD5 gives 16 bytes at two hex digits each, so 32 characters fit.
         var sb = new System.Text.StringBuilder(32);

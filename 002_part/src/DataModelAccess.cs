@@ -159,7 +159,7 @@ public class DataModelAccess : AccessBase
 				throw new Exception("Could not read required fields out of the config table");
 			}
 			m = new ConnectDataModel();
-			m.hash = new LanvetixOut().capturaPath(path);
+			m.hash = new LanvetixOut().FileMD5(path);
 			// int.Parse throws on a version that is not numeric. That exception is also handled by
 			// closing the connection.
 			m.version = int.Parse(version);

@@ -73,7 +73,7 @@ public class DataDbTests
 		Connect(out ConnectDataModel m, out Error e);
 		Assert.Equal((null, md5, 1, "http://assets.invalid/"), (e, m.hash, m.version, m.assetUrl));
 		File.WriteAllText(Harness.Dir + "/e", "");
-		Assert.Equal("d41d8cd98f00b204e9800998ecf8427e", new LanvetixOut().capturaPath(Harness.Dir + "/e"));
+		Assert.Equal("d41d8cd98f00b204e9800998ecf8427e", new LanvetixOut().FileMD5(Harness.Dir + "/e"));
 	}
 
 	[Fact]
