@@ -144,7 +144,7 @@ public class ChangeDeckNamePopupController : PopupController
                             // instead. After a refused rename the popup stays open.
                             if (!FavoriteIndicator.activeSelf && !showingError)
                             {
-                                PopupManager.DestroyPopup(aso);
+                                PopupManager.DestroyPopup(popupDM);
                             }
                         });
                     }
@@ -174,7 +174,7 @@ public class ChangeDeckNamePopupController : PopupController
                     // After a rejected name the popup stays open so the warning can be read.
                     if (!showingError)
                     {
-                        PopupManager.DestroyPopup(aso);
+                        PopupManager.DestroyPopup(popupDM);
                     }
 
                     FavoriteIndicator.gameObject.SetActive(false);
@@ -191,7 +191,7 @@ public class ChangeDeckNamePopupController : PopupController
                     {
                         UICamera.StopBlockingInput();
                     }
-                    PopupManager.DestroyPopup(aso);
+                    PopupManager.DestroyPopup(popupDM);
                 }
 
             }
@@ -292,7 +292,7 @@ public class ChangeDeckNamePopupController : PopupController
     {
         if (IsServerDone)
         {
-            PopupManager.DestroyPopup(aso);
+            PopupManager.DestroyPopup(popupDM);
         }
     }
 

@@ -21,7 +21,7 @@ public class MeetWandererController : SceneController
 	/// <summary>
 	/// The delegate called when a request to  the server finishes.
 	/// </summary>
-	private static Action<Response> apm;
+	private static Action<Response> requestFinished;
 
 	private void Start()
 	{
@@ -29,9 +29,9 @@ public class MeetWandererController : SceneController
 		{
 			// Use the scene payload when there is one. Otherwise build test data from the first
 			// equipped card.
-			if(this.air != null)
+			if(this.sceneDM != null)
 			{
-				this.model = this.air as Model;
+				this.model = this.sceneDM as Model;
 			}
 			else
 			{

@@ -45,7 +45,7 @@ public class MoreMenuPopupController : PopupController
 
             yield return 0;
 
-            PopupManager.DestroyPopup(aso);
+            PopupManager.DestroyPopup(popupDM);
             yield break;
         }
 
@@ -66,7 +66,7 @@ public class MoreMenuPopupController : PopupController
 
             yield return 0;
 
-            PopupManager.DestroyPopup(aso);
+            PopupManager.DestroyPopup(popupDM);
             PopupManager.ShowPopup(PopupDataModel.NetworkErrorNonFatal(null));
             yield break;
         }
@@ -94,7 +94,7 @@ public class MoreMenuPopupController : PopupController
     void OnNavigate()
     {
         isNavigate = true;
-        PopupManager.DestroyPopup(aso);
+        PopupManager.DestroyPopup(popupDM);
     }
 
     public void OnCloseButton()
@@ -102,7 +102,7 @@ public class MoreMenuPopupController : PopupController
         // The close sound plays even when the close is ignored.
         Singleton<AudioManager>.instance.PlaySfx(closeSound);
         if (isLoaded)
-            PopupManager.DestroyPopup(aso);
+            PopupManager.DestroyPopup(popupDM);
     }
 
     public override void OnLeftButton()

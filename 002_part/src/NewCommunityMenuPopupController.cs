@@ -61,7 +61,7 @@ public class NewCommunityMenuPopupController : PopupController
         yield return new WaitForSeconds(0.2f);
         if (destroy)
         {
-            PopupManager.DestroyPopup(aso);
+            PopupManager.DestroyPopup(popupDM);
         }
     }
 
@@ -94,7 +94,7 @@ public class NewCommunityMenuPopupController : PopupController
 
     void OnNavigate()
     {
-        PopupManager.DestroyPopup(aso);
+        PopupManager.DestroyPopup(popupDM);
     }
 
     public void OnNineSagesButton()

@@ -1,20 +1,20 @@
 using UnityEngine;
 
 /// <summary>
-/// Base of a popup's controller: aso is the PopupDataModel shown when the popup was built, the one
+/// Base of a popup's controller: popupDM is the PopupDataModel shown when the popup was built, the one
 /// PopupManager.DestroyPopup closes.
 /// </summary>
 public class PopupController : MonoBehaviour
 {
 	public UIWidget overlay;
 	public Transform frameRoot;
-	public PopupDataModel aso;
+	public PopupDataModel popupDM;
 
 	void Awake()
 	{
-		aso = PopupManager.CurrentPopupDM;
-		if (aso != null)
-			aso.controller = this;
+		popupDM = PopupManager.CurrentPopupDM;
+		if (popupDM != null)
+			popupDM.controller = this;
 		AdjustCameraAndPosition();
 	}
 
@@ -30,7 +30,7 @@ public class PopupController : MonoBehaviour
 
 	public virtual void OnDismissButton()
 	{
-		PopupManager.DestroyPopup(aso);
+		PopupManager.DestroyPopup(popupDM);
 	}
 
 	public virtual void OnLeftButton()

@@ -49,7 +49,7 @@ public class RecommendDeckOptionsPopupController : PopupController
     {
         UserProfile up = Singleton<UserProfileManager>.instance.UserProfile;
         up.sortDeck = this.sort;
-        PopupManager.DestroyPopup(aso);
+        PopupManager.DestroyPopup(popupDM);
     }
 
     /// <summary>
@@ -96,12 +96,12 @@ public class RecommendDeckOptionsPopupController : PopupController
 
     public void OnDismissButton()
     {
-        PopupManager.DestroyPopup(aso);
+        PopupManager.DestroyPopup(popupDM);
     }
     void Update()
     {
         if (Input.GetKeyDown(KeyCode.Escape))
-                PopupManager.DestroyPopup(aso);
+                PopupManager.DestroyPopup(popupDM);
     }
 
     public class Model : PopupDataModel

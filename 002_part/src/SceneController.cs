@@ -1,15 +1,15 @@
 using UnityEngine;
 
 /// <summary>
-/// Base of a scene's controller: air is the SceneDataModel the scene was pushed with.
+/// Base of a scene's controller: sceneDM is the SceneDataModel the scene was pushed with.
 /// </summary>
 public class SceneController : MonoBehaviour
 {
-	public SceneDataModel air;
+	public SceneDataModel sceneDM;
 
 	void Awake()
 	{
-		air = SceneTransitionManager.CurrentSceneDM;
+		sceneDM = SceneTransitionManager.CurrentSceneDM;
 	}
 
 	protected virtual void Start()

@@ -71,7 +71,7 @@ public class PopupTests
 			Assert.Contains(msg, PopupManager.CurrentPopupDM.message);
 			Assert.True(On(d.DoneButton) && !UICamera.IsBlockingInput());
 			PopupManager.CurrentPopupDM.Press("OK");
-			Assert.Same(d.aso, PopupManager.CurrentPopupDM);
+			Assert.Same(d.popupDM, PopupManager.CurrentPopupDM);
 		}
 		done(d, "");
 		Assert.Empty(PopupManager.shown);
@@ -96,7 +96,7 @@ public class PopupTests
 		Host.Frame();
 		Assert.Equal("The deck name could not be changed. Reference: OutOfSync", PopupManager.CurrentPopupDM?.message);
 		PopupManager.CurrentPopupDM.Press("OK");
-		Assert.Same(d.aso, PopupManager.CurrentPopupDM);
+		Assert.Same(d.popupDM, PopupManager.CurrentPopupDM);
 		Assert.True(On(d.DoneButton) && !UICamera.IsBlockingInput());
 		d.gameObject.SendMessage("OnDismissButton");
 		Host.Frame();
