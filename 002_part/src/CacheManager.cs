@@ -10,9 +10,9 @@ public static class CacheManager
 	public static ConstantsDataModel constants;
 	public static UserXpLevelDataModel[] UserXpCurveDM;
 	public static HintDataModel[] hintsDM;
-	public static Dictionary<string, CurrencyDataModel2> CurrenciesDM;
+	public static Dictionary<string, CurrencyDataModel> CurrenciesDM;
 	public static Dictionary<string, string> tutorialKeyValueDM;
-	public static List<GachaOfferDataModel2> GachaOffersDM;
+	public static List<GachaOfferDataModel> GachaOffersDM;
 	public static List<FeatureDataModel> featureListDM;
 	public static List<StoreDataModel> StoresDM;
 	public static List<GeneralOfferDataModel> GeneralOffersDM;

@@ -1,13 +1,14 @@
 /// <summary>
-/// A currency as the UI shows it. The cached CURRENCIES rows (CurrencyDataModel2) are these.
+/// A currency of the CURRENCIES table, as cached and as the UI shows it.
 /// </summary>
 public class CurrencyDataModel
 {
 	/// <summary>
 	/// Each name is the currency's name in the CURRENCIES table.
 	/// </summary>
-	public enum KnownType { friend, energy }
+	public enum KnownType { friend, energy, energyPotion }
 
+	public string name;
 	public string displayName;
 	public string assetName;
 	public int rechargeRate;

@@ -239,14 +239,14 @@ public class DataModelAccess : AccessBase
 		}
 		CacheManager.hintsDM = m5.ToArray();
 		Log.Info("Caching Currencies");
-		List<CurrencyDataModel2> m6;
+		List<CurrencyDataModel> m6;
 		error = GetAllCurrencies(out m6);
 		if (error != null)
 		{
 			return error;
 		}
-		Dictionary<string, CurrencyDataModel2> dictionary = new Dictionary<string, CurrencyDataModel2>();
-		foreach (CurrencyDataModel2 item in m6)
+		Dictionary<string, CurrencyDataModel> dictionary = new Dictionary<string, CurrencyDataModel>();
+		foreach (CurrencyDataModel item in m6)
 		{
 			// Add throws if a currency name appears twice, which fails the whole caching step.
 			dictionary.Add(item.name, item);
@@ -266,7 +266,7 @@ public class DataModelAccess : AccessBase
 			CacheManager.tutorialKeyValueDM = m7;
 		}
 		Log.Info("Caching Gacha offers");
-		List<GachaOfferDataModel2> m8;
+		List<GachaOfferDataModel> m8;
 		error = GetAllGachaOffers(out m8);
 		if (error != null)
 		{
@@ -275,7 +275,7 @@ public class DataModelAccess : AccessBase
 		// The list is sorted in memory by display_order. The SQL orders by bundle id instead.
 		// Subtracting the two values compares correctly only while the orders stay far from int
 		// overflow.
-		m8.Sort((GachaOfferDataModel2 x, GachaOfferDataModel2 y) => x.displayOrder - y.displayOrder);
+		m8.Sort((GachaOfferDataModel x, GachaOfferDataModel y) => x.displayOrder - y.displayOrder);
 		CacheManager.GachaOffersDM = m8;
 		Log.Info("Caching Features");
 		List<FeatureDataModel> m9;
@@ -1033,9 +1033,9 @@ public class DataModelAccess : AccessBase
 		return dictionary;
 	}
 
-	private CurrencyDataModel2 ReadCurrencyDataModel(SqliteDataReader reader)
+	private CurrencyDataModel ReadCurrencyDataModel(SqliteDataReader reader)
 	{
-		return new CurrencyDataModel2 {
+		return new CurrencyDataModel {
 			name = reader.GetString(0),
 			displayName = reader.GetString(1),
 			assetName = reader.GetString(2),
@@ -1044,15 +1044,15 @@ public class DataModelAccess : AccessBase
 		};
 	}
 
-	public Error GetAllCurrencies(out List<CurrencyDataModel2> currencies)
+	public Error GetAllCurrencies(out List<CurrencyDataModel> currencies)
 	{
 		return GetList("SELECT name, display_name, asset_name, recharge_rate, max_value FROM CURRENCIES ", out currencies, ReadCurrencyDataModel);
 	}
 
-	private GachaOfferDataModel2 ReadGachaOfferDataModel(SqliteDataReader reader)
+	private GachaOfferDataModel ReadGachaOfferDataModel(SqliteDataReader reader)
 	{
 		int num = 0;
-		return new GachaOfferDataModel2 {
+		return new GachaOfferDataModel {
 			name = reader.GetString(num++),
 			displayOrder = reader.GetInt32(num++),
 			pointsPerSpin = reader.GetInt32(num++),
@@ -1069,7 +1069,7 @@ public class DataModelAccess : AccessBase
 		};
 	}
 
-	public Error GetAllGachaOffers(out List<GachaOfferDataModel2> gachaOffers)
+	public Error GetAllGachaOffers(out List<GachaOfferDataModel> gachaOffers)
 	{
 		return GetList("SELECT name, display_order, points_per_spin, currency_name, max_batching, iap_alternative, show_confirmation_dialog, visuals, prefab_name, disabled_prefab_name, summon_limit, bundle_id FROM GACHA_OFFERS ORDER BY bundle_id ASC", out gachaOffers, ReadGachaOfferDataModel);
 	}

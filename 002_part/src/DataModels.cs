@@ -128,18 +128,11 @@ public class TutorialTextDataModel
 	public string text;
 }
 
-public class CurrencyDataModel2 : CurrencyDataModel
-{
-	public enum KnownType2 { energyPotion }
-
-	public string name;
-}
-
-public class GachaOfferDataModel2
+public class GachaOfferDataModel
 {
 	public int displayOrder, pointsPerSpin, maxBatching, summonLimit, bundleId;
 	public string name, currencyName, iapAlternative, visuals, prefabName, disabledPrefabName;
-	public CurrencyDataModel2 currencyDM;
+	public CurrencyDataModel currencyDM;
 	public bool showConfirmationDialog;
 }
 
@@ -148,7 +141,7 @@ public class GeneralOfferDataModel
 	public string name, displayName, storeId, costCurrencyName, iapAlternative, visuals, prefabName, disabledPrefabName;
 	public string rewardCurrencyName1, rewardCurrencyName2, rewardCurrencyName3, rewardCurrencyName4, finalPopupTitle, finalPopupText;
 	public int displayOrder, pointsPerSpin, maxBatching, summonLimit, bundleId;
-	public CurrencyDataModel2 costCurrencyDM;
+	public CurrencyDataModel costCurrencyDM;
 	public bool showConfirmationDialog;
 }
 

@@ -178,7 +178,7 @@ public class MissionListItemController : MonoBehaviour
                 {
                     UICamera.StartBlockingInput();
                     var autoRefreshHandle = LoadingPopupManager.ShowLoadingPopup(0.4f, LoadingPopupManager.TalkingToServer);
-                    Singleton<SessionManager>.instance.ConsumeItem(CurrencyDataModel2.KnownType2.energyPotion.ToString(), delegate (Response response) {
+                    Singleton<SessionManager>.instance.ConsumeItem(CurrencyDataModel.KnownType.energyPotion.ToString(), delegate (Response response) {
                         // Input blocking and the loading popup are cleared on both outcomes. On
                         // error nothing else happens, and the player has to tap again.
                         if (response.error != null)
@@ -214,7 +214,7 @@ public class MissionListItemController : MonoBehaviour
         {
             UICamera.StartBlockingInput();
             var autoRefreshHandle = LoadingPopupManager.ShowLoadingPopup(0.4f, LoadingPopupManager.TalkingToServer);
-            Singleton<SessionManager>.instance.ConsumeItem(CurrencyDataModel2.KnownType2.energyPotion.ToString(), delegate (Response response) {
+            Singleton<SessionManager>.instance.ConsumeItem(CurrencyDataModel.KnownType.energyPotion.ToString(), delegate (Response response) {
                 if (response.error != null)
                 {
                     UICamera.StopBlockingInput();

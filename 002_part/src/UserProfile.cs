@@ -47,7 +47,7 @@ public class UserProfile
 
 	public int EnergyPotions
 	{
-		get { return Amount(CurrencyDataModel2.KnownType2.energyPotion.ToString()); }
+		get { return Amount(CurrencyDataModel.KnownType.energyPotion.ToString()); }
 	}
 
 	private int Amount(string currency)
@@ -92,7 +92,7 @@ public class UserProfile
 	public int TotalGachaAvailableSpins()
 	{
 		int spins = 0;
-		foreach (GachaOfferDataModel2 offer in CacheManager.GachaOffersDM)
+		foreach (GachaOfferDataModel offer in CacheManager.GachaOffersDM)
 			if (offer.pointsPerSpin > 0)
 				spins += Amount(offer.currencyName) / offer.pointsPerSpin;
 		return spins;
