@@ -131,7 +131,7 @@ public class DataModelAccess : AccessBase
 			}
 			string version = null;
 			string assetUrl = null;
-			OpenReader("SELECT KEY, VALUE FROM CONFIG", delegate(SqliteDataReader reader)
+			OpenReader(CONFIG_SELECT_SQL, delegate(SqliteDataReader reader)
 			{
 				while (reader.Read())
 				{
@@ -196,7 +196,7 @@ public class DataModelAccess : AccessBase
 	{
 		Log.Info("Caching CardXpCurveDataModel");
 		CardXpCurveDataModel m;
-		Error error = GetSingle("SELECT level, required_xp FROM CARD_XP_CURVE ORDER BY level DESC", out m, ReadCardXpCurveDataModel);
+		Error error = GetSingle(CARD_XP_CURVE_SELECT_SQL, out m, ReadCardXpCurveDataModel);
 		if (error != null)
 		{
 			return error;
@@ -204,7 +204,7 @@ public class DataModelAccess : AccessBase
 		CacheManager.cardXpCurveDM = m;
 		Log.Info("Caching AffinityFactorDataModel");
 		Dictionary<int, float> m2;
-		error = GetSingle("select affinity_id, affinity_0, affinity_1, affinity_2, affinity_3, affinity_4 FROM affinity_relationships ORDER BY affinity_id ASC", out m2, ReadAffinityFactorDataModel);
+		error = GetSingle(AFFINITY_FACTOR_SELECT_SQL, out m2, ReadAffinityFactorDataModel);
 		if (error != null)
 		{
 			return error;
@@ -212,7 +212,7 @@ public class DataModelAccess : AccessBase
 		CacheManager.affinityRelationshipsDM = m2;
 		Log.Info("Caching ConstantsDataModel");
 		ConstantsDataModel m3;
-		error = GetSingle("SELECT KEY,VALUE FROM GAME_DEFAULTS", out m3, ReadConstantsDataModel);
+		error = GetSingle(CONSTANTS_SELECT_SQL, out m3, ReadConstantsDataModel);
 		if (error != null)
 		{
 			return error;
@@ -221,7 +221,7 @@ public class DataModelAccess : AccessBase
 		CacheManager.constants = m3;
 		Log.Info("Caching UserXpCurveDataModel");
 		List<UserXpLevelDataModel> m4;
-		error = GetList("SELECT rank, total_xp, max_friends FROM USER_RANK_CURVE ORDER BY rank ASC", out m4, ReadUserXpLevelDataModel);
+		error = GetList(USER_XP_CURVE_SELECT_SQL, out m4, ReadUserXpLevelDataModel);
 		if (error != null)
 		{
 			return error;
@@ -232,7 +232,7 @@ public class DataModelAccess : AccessBase
 		UserXpLevelDataModel.PrecalculateValues();
 		Log.Info("Caching HintsDataModel");
 		List<HintDataModel> m5;
-		error = GetList("SELECT id,message FROM HINTS", out m5, ReadHintDataModel);
+		error = GetList(HINTS_SELECT_SQL, out m5, ReadHintDataModel);
 		if (error != null)
 		{
 			return error;
@@ -258,7 +258,7 @@ public class DataModelAccess : AccessBase
 		{
 			Log.Info("Caching tutorialKeyValueDataModel");
 			Dictionary<string, string> m7;
-			error = GetSingle("SELECT key,value FROM TUTORIAL_KEY_VALUE ", out m7, ReadTutorialKeyValueDataModel);
+			error = GetSingle(TUTORIAL_KEY_VALUE_SELECT_SQL, out m7, ReadTutorialKeyValueDataModel);
 			if (error != null)
 			{
 				return error;
@@ -342,7 +342,7 @@ public class DataModelAccess : AccessBase
 		{
 			Log.Info("Caching RaidBoss Feature");
 			RaidBossConfigDataModel m14;
-			error = GetSingle("SELECT key,value FROM RAID_BOSS_CONFIG ", out m14, ReadRaidBossConfigDataModel);
+			error = GetSingle(RAID_BOSS_CONFIG_SELECT_SQL, out m14, ReadRaidBossConfigDataModel);
 			if (error != null)
 			{
 				return error;
@@ -354,7 +354,7 @@ public class DataModelAccess : AccessBase
 		{
 			Log.Info("Caching EventPoints Feature");
 			EventPointsConfigDataModel m16;
-			error = GetSingle("SELECT key,value FROM EVENT_POINTS_CONFIG ", out m16, ReadEventPointsConfigDataModel);
+			error = GetSingle(EVENT_POINTS_CONFIG_SELECT_SQL, out m16, ReadEventPointsConfigDataModel);
 			if (error != null)
 			{
 				return error;
@@ -362,7 +362,7 @@ public class DataModelAccess : AccessBase
 			CacheManager.eventPointsConfigDM = m16;
 			Log.Info("Caching EventPoints Reward");
 			List<EventPointsRewardDataModel> m17;
-			error = GetList("SELECT required_points, type, name, amount FROM EVENT_POINTS_REWARDS_POINTS ORDER BY required_points, name", out m17, ReadEventPointsRewardDataModel);
+			error = GetList(EVENT_POINTS_REWARDS_SQL, out m17, ReadEventPointsRewardDataModel);
 			if (error != null)
 			{
 				return error;
@@ -374,14 +374,14 @@ public class DataModelAccess : AccessBase
 		{
 			Log.Info("Caching EliteCards Type");
 			Dictionary<int, EliteCardsTypeDataModel> m18;
-			error = GetSingle("SELECT type_id, multiplier, asset_name, title, description from ELITE_CARDS_TYPES", out m18, ReadEliteCardsTypeDataModel);
+			error = GetSingle(ELITE_CARDS_TYPE_SELECT_SQL, out m18, ReadEliteCardsTypeDataModel);
 			if (error != null)
 			{
 				return error;
 			}
 			Log.Info("Caching EliteCard Active");
 			Dictionary<int, int> m19;
-			error = GetSingle("SELECT type_id, card_id from ELITE_CARDS_ACTIVE", out m19, ReadEliteCardsActiveDataModel);
+			error = GetSingle(ELITE_CARDS_ACTIVE_SELECT_SQL, out m19, ReadEliteCardsActiveDataModel);
 			if (error != null)
 			{
 				return error;
@@ -431,7 +431,7 @@ public class DataModelAccess : AccessBase
 		{
 			Log.Info("Caching Special Dungeon Config");
 			SpecialDungeonConfigDataModel m22;
-			error = GetSingle("SELECT KEY,VALUE FROM SPECIAL_DUNGEON_CONFIG", out m22, ReadSpecialDungeonConfigDataModel);
+			error = GetSingle(SPECIAL_DUNGEON_CONFIG_SELECT_SQL, out m22, ReadSpecialDungeonConfigDataModel);
 			if (error != null)
 			{
 				return error;
@@ -453,7 +453,7 @@ public class DataModelAccess : AccessBase
 		{
 			Log.Info("Caching Friend Invite Config");
 			FriendInviteConfigDataModel m24;
-			error = GetSingle("SELECT KEY,VALUE FROM FRIEND_INVITE_CONFIG", out m24, ReadFriendInviteConfigDataModel);
+			error = GetSingle(FRIEND_INVITE_CONFIG_SELECT_SQL, out m24, ReadFriendInviteConfigDataModel);
 			if (error != null)
 			{
 				return error;
@@ -544,7 +544,7 @@ public class DataModelAccess : AccessBase
 
 	public Error GetSingleCard(int id, out CardDataModel m)
 	{
-		return GetSingle("SELECT c.id,c.name,c.rarity,c.evolution_stage,c.evolution_seed,c.evolution_branch_one,c.series_id,c.max_level,c.base_attack,c.base_health,c.max_attack,c.max_health,c.asset_name,ca.bundle_id,ca.bundle_priority,ca.focus_x,ca.focus_y,ca.focus_size,ca.portrait_x,ca.affinity_id FROM cards c LEFT JOIN card_assets ca ON c.asset_name = ca.asset_name where id=" + id, out m, ReadCardDataModel);
+		return GetSingle(CARDS_SELECT_SQL + " where id=" + id, out m, ReadCardDataModel);
 	}
 
 	public Error GetSomeCards(IList<int> ids, out List<CardDataModel> cards)
@@ -588,7 +588,7 @@ public class DataModelAccess : AccessBase
 	
 	public Error GetSingleCardAsset(string asset_name, out CardAssetDataModel m)
 	{
-		return GetSingle("SELECT asset_name,bundle_id,bundle_priority,focus_x,focus_y,focus_size,portrait_x,affinity_id FROM card_assets where asset_name='" + EscapeSqlString(asset_name) + "'", out m, ReadCardAssetDataModel);
+		return GetSingle(CARD_ASSETS_SELECT_SQL + " where asset_name='" + EscapeSqlString(asset_name) + "'", out m, ReadCardAssetDataModel);
 	}
 
 	public Error GetSomeCardAssets(IList<string> asset_names, out List<CardAssetDataModel> cardAssets) {
@@ -626,11 +626,11 @@ public class DataModelAccess : AccessBase
 
 	public Error GetSingleAssetBundle(int id, out AssetBundleDataModel m)
 	{
-		return GetSingle("SELECT id,priority,iphone_hash,android_hash FROM ASSET_BUNDLES WHERE id=" + id, out m, ReadAssetBundleDataModel);
+		return GetSingle(ASSET_BUNDLE_SELECT_SQL + "WHERE id=" + id, out m, ReadAssetBundleDataModel);
 	}
 	public Error GetAllAssetBundles(out List<AssetBundleDataModel> assetBundles)
 	{
-		return GetList("SELECT id,priority,iphone_hash,android_hash FROM ASSET_BUNDLES ORDER BY priority,id", out assetBundles, ReadAssetBundleDataModel);
+		return GetList(ASSET_BUNDLE_SELECT_SQL + "ORDER BY priority,id", out assetBundles, ReadAssetBundleDataModel);
 	}
 	public Error InsertAssetBundle(AssetBundleDataModel m)
 	{
@@ -738,17 +738,17 @@ public class DataModelAccess : AccessBase
 
 	public Error GetSingleMission(int id, out MissionDataModel m)
 	{
-		return GetSingle("SELECT m.id, m.name, m.energy_cost, m.boss_flag , r.id, r.name, r.description, r.region_affinity, r.environment_id, w.id, w.name, w.environment_id from MISSIONS m LEFT JOIN REGIONS r ON m.region_id = r.id LEFT JOIN WORLDS w ON r.world_id = w.id " + " WHERE m.id = " + id, out m, ReadMissionDataModel);
+		return GetSingle(MISSION_SELECT_SQL + " WHERE m.id = " + id, out m, ReadMissionDataModel);
 	}
 
 	public Error GetWorldMissions(int worldId, out List<MissionDataModel> missions)
 	{
-		return GetList("SELECT m.id, m.name, m.energy_cost, m.boss_flag , r.id, r.name, r.description, r.region_affinity, r.environment_id, w.id, w.name, w.environment_id from MISSIONS m LEFT JOIN REGIONS r ON m.region_id = r.id LEFT JOIN WORLDS w ON r.world_id = w.id " + " WHERE w.id = " + worldId, out missions, ReadMissionDataModel);
+		return GetList(MISSION_SELECT_SQL + " WHERE w.id = " + worldId, out missions, ReadMissionDataModel);
 	}
 
 	public Error GetAllFeatures(out List<FeatureDataModel> feature)
 	{
-		string text = "SELECT id, type, minimum_binary_version, minimum_player_rank from FEATURES ";
+		string text = FEATURE_SELECT_SQL;
 		// Only features with enabled_android set to a nonzero value are loaded.
 		text += " WHERE enabled_android != 0";
 		return GetList(text, out feature, ReadFeatureDataModel);
@@ -768,7 +768,7 @@ public class DataModelAccess : AccessBase
 	
 	public Error GetAllEventInfoFeatures(out List<EventInfoFeatureDataModel> eventsModel)
 	{
-		return GetList("SELECT screen, prefab_name, bundle_id from EVENT_INFO_FEATURE ORDER BY bundle_id ASC", out eventsModel, ReadEventInfoFeatureDataModel);
+		return GetList(EVENT_INFO_FEATURE_SELECT_SQL + "ORDER BY bundle_id ASC", out eventsModel, ReadEventInfoFeatureDataModel);
 	}
 	
 	private EventInfoFeatureDataModel ReadEventInfoFeatureDataModel(SqliteDataReader reader)
@@ -783,7 +783,7 @@ public class DataModelAccess : AccessBase
 	
 	public Error GetAllWelcomeOfferFeatures(out List<WelcomeOfferDataModel> welcomeOfferModel)
 	{
-		return GetList("SELECT id, prefab_name, bundle_id, priority, show_max_times, show_frequency_minutes FROM WELCOME_OFFERS ", out welcomeOfferModel, ReadWelcomeOfferDataModel);
+		return GetList(WELCOME_OFFERS_FEATURE_SELECT_SQL, out welcomeOfferModel, ReadWelcomeOfferDataModel);
 	}
 	
 	private WelcomeOfferDataModel ReadWelcomeOfferDataModel(SqliteDataReader reader)
@@ -801,7 +801,7 @@ public class DataModelAccess : AccessBase
 	
 	public Error GetSingleMoreMenu(out MoreMenuDataModel moreMenuDataModel)
 	{
-		return GetSingle("SELECT prefab_name, bundle_id FROM MORE_MENU ", out moreMenuDataModel, ReadMoreMenuDataModel);
+		return GetSingle(MORE_MENU_SELECT_SQL, out moreMenuDataModel, ReadMoreMenuDataModel);
 	}
 	
 	private MoreMenuDataModel ReadMoreMenuDataModel(SqliteDataReader reader)
@@ -815,7 +815,7 @@ public class DataModelAccess : AccessBase
 	
 	public Error GetAllTimers(out List<TimerDataModel> timersDataModel)
 	{
-		return GetList("SELECT name, end_timestamp from TIMERS ", out timersDataModel, ReadTimersDataModel);
+		return GetList(TIMERS_SELECT_SQL, out timersDataModel, ReadTimersDataModel);
 	}
 	
 	private TimerDataModel ReadTimersDataModel(SqliteDataReader reader)
@@ -1009,7 +1009,7 @@ public class DataModelAccess : AccessBase
 
 	public Error GetAllTutorialText(out List<TutorialTextDataModel> texts)
 	{
-		return GetList("SELECT id,message from TUTORIAL_TEXT", out texts, ReadTutorialTextDataModel);
+		return GetList(TUTORIAL_TEXT_SELECT_SQL, out texts, ReadTutorialTextDataModel);
 	}
 
 	private string ReadHelpMessageDataModel(SqliteDataReader reader)
@@ -1019,7 +1019,7 @@ public class DataModelAccess : AccessBase
 
 	public Error GetSingleHelpMessage(string key, out string message)
 	{
-		return GetSingle("SELECT id, message FROM HELP_MESSAGES WHERE id = '" + EscapeSqlString(key) + "'", out message, ReadHelpMessageDataModel);
+		return GetSingle(HELP_MESSAGE_SELECT_SQL + "WHERE id = '" + EscapeSqlString(key) + "'", out message, ReadHelpMessageDataModel);
 	}
 
 	private Dictionary<string, string> ReadTutorialKeyValueDataModel(SqliteDataReader reader)
@@ -1046,7 +1046,7 @@ public class DataModelAccess : AccessBase
 
 	public Error GetAllCurrencies(out List<CurrencyDataModel> currencies)
 	{
-		return GetList("SELECT name, display_name, asset_name, recharge_rate, max_value FROM CURRENCIES ", out currencies, ReadCurrencyDataModel);
+		return GetList(CURRENCY_SELECT_SQL, out currencies, ReadCurrencyDataModel);
 	}
 
 	private GachaOfferDataModel ReadGachaOfferDataModel(SqliteDataReader reader)
@@ -1071,7 +1071,7 @@ public class DataModelAccess : AccessBase
 
 	public Error GetAllGachaOffers(out List<GachaOfferDataModel> gachaOffers)
 	{
-		return GetList("SELECT name, display_order, points_per_spin, currency_name, max_batching, iap_alternative, show_confirmation_dialog, visuals, prefab_name, disabled_prefab_name, summon_limit, bundle_id FROM GACHA_OFFERS ORDER BY bundle_id ASC", out gachaOffers, ReadGachaOfferDataModel);
+		return GetList(GACHA_OFFER_SELECT_SQL + "ORDER BY bundle_id ASC", out gachaOffers, ReadGachaOfferDataModel);
 	}
 
 	private GeneralOfferDataModel ReadGeneralOfferDataModel(SqliteDataReader reader)
@@ -1104,7 +1104,7 @@ public class DataModelAccess : AccessBase
 
 	public Error GetAllGeneralOffers(out List<GeneralOfferDataModel> generalOffers)
 	{
-		return GetList("SELECT name, display_name, store_id, display_order, points_per_spin, cost_currency_name, max_batching, iap_alternative, show_confirmation_dialog, visuals, prefab_name, disabled_prefab_name, summon_limit, bundle_id, reward_currency_one, reward_currency_two, reward_currency_three, reward_currency_four, final_popup_title, final_popup_text  FROM GENERAL_OFFERS ORDER BY bundle_id ASC", out generalOffers, ReadGeneralOfferDataModel);
+		return GetList(GENERAL_OFFER_SELECT_SQL + "ORDER BY bundle_id ASC", out generalOffers, ReadGeneralOfferDataModel);
 	}
 
 	private StoreDataModel ReadStoreDataModel(SqliteDataReader reader)
@@ -1118,7 +1118,7 @@ public class DataModelAccess : AccessBase
 
 	public Error GetAllStores(out List<StoreDataModel> stores)
 	{
-		return GetList("SELECT id, display_title FROM STORES ", out stores, ReadStoreDataModel);
+		return GetList(STORE_SELECT_SQL, out stores, ReadStoreDataModel);
 	}
 
 	private RaidBossDataModel ReadRaidBossDataModel(SqliteDataReader reader)
@@ -1318,12 +1318,12 @@ public class DataModelAccess : AccessBase
 
 	public Error GetAllEnvironmentAssets(out List<EnvironmentAssetDataModel> data)
 	{
-		return GetList("SELECT environment_name, bundle_id, bundle_priority FROM ENVIRONMENT_ASSETS ORDER BY bundle_id ASC", out data, ReadEnvironmentAssetDataModel);
+		return GetList(ENVIRONMENT_SELECT_SQL + "ORDER BY bundle_id ASC", out data, ReadEnvironmentAssetDataModel);
 	}
 	
 	public Error GetSingleEnvironmentAsset(string id, out EnvironmentAssetDataModel m)
 	{
-		return GetSingle("SELECT environment_name, bundle_id, bundle_priority FROM ENVIRONMENT_ASSETS " + " where environment_name='" + EscapeSqlString(id) + "'", out m, ReadEnvironmentAssetDataModel);
+		return GetSingle(ENVIRONMENT_SELECT_SQL + " where environment_name='" + EscapeSqlString(id) + "'", out m, ReadEnvironmentAssetDataModel);
 	}
 
 	private SpecialDungeonConfigDataModel ReadSpecialDungeonConfigDataModel(SqliteDataReader reader)
@@ -1356,7 +1356,7 @@ public class DataModelAccess : AccessBase
 
 	public Error GetSpecialDungeonConfig(out SpecialDungeonConfigDataModel m)
 	{
-		return GetSingle("SELECT KEY,VALUE FROM SPECIAL_DUNGEON_CONFIG", out m, ReadSpecialDungeonConfigDataModel);
+		return GetSingle(SPECIAL_DUNGEON_CONFIG_SELECT_SQL, out m, ReadSpecialDungeonConfigDataModel);
 	}
 
 	private SpecialDungeonMissionDataModel ReadSpecialDungeonMissionDataModel(SqliteDataReader reader)
@@ -1508,7 +1508,7 @@ public class DataModelAccess : AccessBase
 
 	public Error GetFriendInviteConfig(out FriendInviteConfigDataModel m)
 	{
-		return GetSingle("SELECT KEY,VALUE FROM FRIEND_INVITE_CONFIG", out m, ReadFriendInviteConfigDataModel);
+		return GetSingle(FRIEND_INVITE_CONFIG_SELECT_SQL, out m, ReadFriendInviteConfigDataModel);
 	}
 
 	private FriendInviteRewardDataModel ReadFriendInviteRewardDataModelPart(SqliteDataReader reader, ref int i, FriendInviteRewardDataModel core)
@@ -1608,25 +1608,13 @@ public class DataModelAccess : AccessBase
 		// Each enemy key is escaped and joined into a quoted IN list. An empty array produces ('')
 		// and matches only rows where enemy_key is null or empty.
 		var potentialEnemies = String.Join("','", Array.ConvertAll(potentialEnemyKeys, EscapeSqlString));
-		return GetList(@"select 
-			se.id, s.name, se.priority, se.activate_probability, se.activate_pain_point, se.skill_func, 
-			IFNULL(se.skill_func_arg1,0), IFNULL(se.skill_func_arg2,0), IFNULL(se.skill_func_arg3,0), IFNULL(se.skill_func_arg4,0), 
-			se.bundle_id, se.activate_type, se.target_range,
-			IFNULL(se.activate_effect,''), IFNULL(se.caster_effect,''), IFNULL(se.orb_core_effect,''), IFNULL(se.orb_trail_effect,''), 
-			IFNULL(se.orb_explode_effect,''), IFNULL(se.target_effect,''), IFNULL(se.idle_effect,'') 
-		from SKILL_EFFECTS se LEFT OUTER JOIN SKILLS s on (s.id=se.skill_id)" +
+		return GetList(SKILL_EFFECT_SELECT_SQL +
 		" where user_card_key='" + EscapeSqlString(cardKey) + "' and " + cardLevel + ">=min_card_level and " + cardLevel + "<=max_card_level and IFNULL(enemy_key,'') in ('" + potentialEnemies + "') ORDER BY priority DESC", out list, ReadSkillEffectDataModel);
 	}
 	
 	public Error GetAllSkillEffectDataModels(out List<SkillEffectDataModel> list)
 	{
-		return GetList(@"select 
-			se.id, s.name, se.priority, se.activate_probability, se.activate_pain_point, se.skill_func, 
-			IFNULL(se.skill_func_arg1,0), IFNULL(se.skill_func_arg2,0), IFNULL(se.skill_func_arg3,0), IFNULL(se.skill_func_arg4,0), 
-			se.bundle_id, se.activate_type, se.target_range,
-			IFNULL(se.activate_effect,''), IFNULL(se.caster_effect,''), IFNULL(se.orb_core_effect,''), IFNULL(se.orb_trail_effect,''), 
-			IFNULL(se.orb_explode_effect,''), IFNULL(se.target_effect,''), IFNULL(se.idle_effect,'') 
-		from SKILL_EFFECTS se LEFT OUTER JOIN SKILLS s on (s.id=se.skill_id) ORDER BY bundle_id", out list, ReadSkillEffectDataModel);
+		return GetList(SKILL_EFFECT_SELECT_SQL + " ORDER BY bundle_id", out list, ReadSkillEffectDataModel);
 	}
 	
 	private class CurrentPainPointValue
