@@ -136,18 +136,18 @@ public class DataModelAccess : AccessBase
 				while (reader.Read())
 				{
 					int num = 0;
-					string @string = reader.GetString(num++);
-					string string2 = reader.GetString(num++);
-					switch (@string)
+					string key = reader.GetString(num++);
+					string value = reader.GetString(num++);
+					switch (key)
 					{
 					case "VERSION":
-						version = string2;
+						version = value;
 						break;
 					case "ASSET_URL":
-						assetUrl = string2;
+						assetUrl = value;
 						break;
 					default:
-						Log.Warning("Unknown key in CONFIG table: " + @string);
+						Log.Warning("Unknown key in CONFIG table: " + key);
 						break;
 					}
 				}
@@ -174,12 +174,12 @@ public class DataModelAccess : AccessBase
 			Log.Info("Asset downloads will be from " + m.assetUrl);
 			// Cached tables load only after the version check, so an old database is rejected
 			// before anything is read from it.
-			Error error2 = CacheRequiredTables();
-			if (error2 != null)
+			error = CacheRequiredTables();
+			if (error != null)
 			{
 				db.Close();
 				db = null;
-				return error2;
+				return error;
 			}
 			return null;
 		}
@@ -195,79 +195,79 @@ public class DataModelAccess : AccessBase
 	private Error CacheRequiredTables()
 	{
 		Log.Info("Caching CardXpCurveDataModel");
-		CardXpCurveDataModel m;
-		Error error = GetSingle(CARD_XP_CURVE_SELECT_SQL, out m, ReadCardXpCurveDataModel);
+		CardXpCurveDataModel cardXpCurve;
+		Error error = GetSingle(CARD_XP_CURVE_SELECT_SQL, out cardXpCurve, ReadCardXpCurveDataModel);
 		if (error != null)
 		{
 			return error;
 		}
-		CacheManager.cardXpCurveDM = m;
+		CacheManager.cardXpCurveDM = cardXpCurve;
 		Log.Info("Caching AffinityFactorDataModel");
-		Dictionary<int, float> m2;
-		error = GetSingle(AFFINITY_FACTOR_SELECT_SQL, out m2, ReadAffinityFactorDataModel);
+		Dictionary<int, float> affinities;
+		error = GetSingle(AFFINITY_FACTOR_SELECT_SQL, out affinities, ReadAffinityFactorDataModel);
 		if (error != null)
 		{
 			return error;
 		}
-		CacheManager.affinityRelationshipsDM = m2;
+		CacheManager.affinityRelationshipsDM = affinities;
 		Log.Info("Caching ConstantsDataModel");
-		ConstantsDataModel m3;
-		error = GetSingle(CONSTANTS_SELECT_SQL, out m3, ReadConstantsDataModel);
+		ConstantsDataModel constants;
+		error = GetSingle(CONSTANTS_SELECT_SQL, out constants, ReadConstantsDataModel);
 		if (error != null)
 		{
 			return error;
 		}
-		ConstantsDataModel.instance = m3;
-		CacheManager.constants = m3;
+		ConstantsDataModel.instance = constants;
+		CacheManager.constants = constants;
 		Log.Info("Caching UserXpCurveDataModel");
-		List<UserXpLevelDataModel> m4;
-		error = GetList(USER_XP_CURVE_SELECT_SQL, out m4, ReadUserXpLevelDataModel);
+		List<UserXpLevelDataModel> userXpCurve;
+		error = GetList(USER_XP_CURVE_SELECT_SQL, out userXpCurve, ReadUserXpLevelDataModel);
 		if (error != null)
 		{
 			return error;
 		}
-		CacheManager.UserXpCurveDM = m4.ToArray();
+		CacheManager.UserXpCurveDM = userXpCurve.ToArray();
 		// Precalculation runs only after the curve array has been put in the cache, so it reads
 		// the new data.
 		UserXpLevelDataModel.PrecalculateValues();
 		Log.Info("Caching HintsDataModel");
-		List<HintDataModel> m5;
-		error = GetList(HINTS_SELECT_SQL, out m5, ReadHintDataModel);
+		List<HintDataModel> hints;
+		error = GetList(HINTS_SELECT_SQL, out hints, ReadHintDataModel);
 		if (error != null)
 		{
 			return error;
 		}
-		CacheManager.hintsDM = m5.ToArray();
+		CacheManager.hintsDM = hints.ToArray();
 		Log.Info("Caching Currencies");
-		List<CurrencyDataModel> m6;
-		error = GetAllCurrencies(out m6);
+		List<CurrencyDataModel> currencies;
+		error = GetAllCurrencies(out currencies);
 		if (error != null)
 		{
 			return error;
 		}
-		Dictionary<string, CurrencyDataModel> dictionary = new Dictionary<string, CurrencyDataModel>();
-		foreach (CurrencyDataModel item in m6)
+		Dictionary<string, CurrencyDataModel> currenciesByName = new Dictionary<string, CurrencyDataModel>();
+		foreach (CurrencyDataModel currency in currencies)
 		{
 			// Add throws if a currency name appears twice, which fails the whole caching step.
-			dictionary.Add(item.name, item);
+			currenciesByName.Add(currency.name, currency);
 		}
-		CacheManager.CurrenciesDM = dictionary;
+		CacheManager.CurrenciesDM = currenciesByName;
 		// The tutorial key/value table is only loaded while the tutorial is still running, or when
 		// the tutorial is bypassed.
 		if (!TutorialState.IsDone || AppConfig.bypassTutorial)
 		{
 			Log.Info("Caching tutorialKeyValueDataModel");
-			Dictionary<string, string> m7;
-			error = GetSingle(TUTORIAL_KEY_VALUE_SELECT_SQL, out m7, ReadTutorialKeyValueDataModel);
+			Dictionary<string, string> tutorialKeyValues;
+			error = GetSingle(TUTORIAL_KEY_VALUE_SELECT_SQL, out tutorialKeyValues, ReadTutorialKeyValueDataModel);
 			if (error != null)
 			{
 				return error;
 			}
-			CacheManager.tutorialKeyValueDM = m7;
+			CacheManager.tutorialKeyValueDM = tutorialKeyValues;
 		}
 		Log.Info("Caching Gacha offers");
-		List<GachaOfferDataModel> m8;
-		error = GetAllGachaOffers(out m8);
+		List<GachaOfferDataModel> gachaOffers;
+		error = GetAllGachaOffers(out gachaOffers);
 		if (error != null)
 		{
 			return error;
@@ -275,37 +275,37 @@ public class DataModelAccess : AccessBase
 		// The list is sorted in memory by display_order. The SQL orders by bundle id instead.
 		// Subtracting the two values compares correctly only while the orders stay far from int
 		// overflow.
-		m8.Sort((GachaOfferDataModel x, GachaOfferDataModel y) => x.displayOrder - y.displayOrder);
-		CacheManager.GachaOffersDM = m8;
+		gachaOffers.Sort((GachaOfferDataModel x, GachaOfferDataModel y) => x.displayOrder - y.displayOrder);
+		CacheManager.GachaOffersDM = gachaOffers;
 		Log.Info("Caching Features");
-		List<FeatureDataModel> m9;
-		error = GetAllFeatures(out m9);
+		List<FeatureDataModel> features;
+		error = GetAllFeatures(out features);
 		if (error != null)
 		{
 			return error;
 		}
-		CacheManager.featureListDM = m9;
+		CacheManager.featureListDM = features;
 		// The features must be cached and walked before any IsFeatureEnabledInDB check below.
 		FeatureDataModel.WalkFeatures();
 		if (FeatureDataModel.IsFeatureEnabledInDB(Features.generalOffer))
 		{
 			Log.Info("Caching Stores");
-			List<StoreDataModel> m10;
-			error = GetAllStores(out m10);
+			List<StoreDataModel> stores;
+			error = GetAllStores(out stores);
 			if (error != null)
 			{
 				return error;
 			}
-			CacheManager.StoresDM = m10;
+			CacheManager.StoresDM = stores;
 			Log.Info("Caching General offers");
-			List<GeneralOfferDataModel> m11;
-			error = GetAllGeneralOffers(out m11);
+			List<GeneralOfferDataModel> generalOffers;
+			error = GetAllGeneralOffers(out generalOffers);
 			if (error != null)
 			{
 				return error;
 			}
-			m11.Sort((GeneralOfferDataModel x, GeneralOfferDataModel y) => x.displayOrder - y.displayOrder);
-			CacheManager.GeneralOffersDM = m11;
+			generalOffers.Sort((GeneralOfferDataModel x, GeneralOfferDataModel y) => x.displayOrder - y.displayOrder);
+			CacheManager.GeneralOffersDM = generalOffers;
 		}
 		else
 		{
@@ -316,83 +316,83 @@ public class DataModelAccess : AccessBase
 		if (EventInfoManager.IsFeatureEnabledInDB())
 		{
 			Log.Info("Caching Event Info Feature");
-			List<EventInfoFeatureDataModel> m12;
-			error = GetAllEventInfoFeatures(out m12);
+			List<EventInfoFeatureDataModel> eventInfoFeatures;
+			error = GetAllEventInfoFeatures(out eventInfoFeatures);
 			if (error != null)
 			{
 				return error;
 			}
-			CacheManager.eventInfoFeatureListDM = m12;
+			CacheManager.eventInfoFeatureListDM = eventInfoFeatures;
 			EventInfoManager.UpdateMinPlayerRank();
 		}
 		if (WelcomeOfferManager.IsFeatureEnabledInDB())
 		{
 			Log.Info("Caching Welcome Offers Feature");
-			List<WelcomeOfferDataModel> m13;
-			error = GetAllWelcomeOfferFeatures(out m13);
+			List<WelcomeOfferDataModel> welcomeOffers;
+			error = GetAllWelcomeOfferFeatures(out welcomeOffers);
 			if (error != null)
 			{
 				return error;
 			}
-			CacheManager.welcomeOfferListDM = m13;
+			CacheManager.welcomeOfferListDM = welcomeOffers;
 		}
 		// Raid boss config is cached before event points config. Raid boss rows themselves read
 		// EventPointsManager.Config when they are loaded later.
 		if (RaidBossManager.IsFeatureEnabledInDB())
 		{
 			Log.Info("Caching RaidBoss Feature");
-			RaidBossConfigDataModel m14;
-			error = GetSingle(RAID_BOSS_CONFIG_SELECT_SQL, out m14, ReadRaidBossConfigDataModel);
+			RaidBossConfigDataModel raidBossConfig;
+			error = GetSingle(RAID_BOSS_CONFIG_SELECT_SQL, out raidBossConfig, ReadRaidBossConfigDataModel);
 			if (error != null)
 			{
 				return error;
 			}
-			CacheManager.raidBossConfigDM = m14;
+			CacheManager.raidBossConfigDM = raidBossConfig;
 			RaidBossManager.UpdateMinPlayerRank();
 		}
 		if (EventPointsManager.IsFeatureEnabledInDB())
 		{
 			Log.Info("Caching EventPoints Feature");
-			EventPointsConfigDataModel m16;
-			error = GetSingle(EVENT_POINTS_CONFIG_SELECT_SQL, out m16, ReadEventPointsConfigDataModel);
+			EventPointsConfigDataModel eventPointsConfig;
+			error = GetSingle(EVENT_POINTS_CONFIG_SELECT_SQL, out eventPointsConfig, ReadEventPointsConfigDataModel);
 			if (error != null)
 			{
 				return error;
 			}
-			CacheManager.eventPointsConfigDM = m16;
+			CacheManager.eventPointsConfigDM = eventPointsConfig;
 			Log.Info("Caching EventPoints Reward");
-			List<EventPointsRewardDataModel> m17;
-			error = GetList(EVENT_POINTS_REWARDS_SQL, out m17, ReadEventPointsRewardDataModel);
+			List<EventPointsRewardDataModel> eventPointsRewards;
+			error = GetList(EVENT_POINTS_REWARDS_SQL, out eventPointsRewards, ReadEventPointsRewardDataModel);
 			if (error != null)
 			{
 				return error;
 			}
-			CacheManager.eventPointsRewardDM = m17;
+			CacheManager.eventPointsRewardDM = eventPointsRewards;
 			EventPointsManager.PrecalculateValues();
 		}
 		if (EliteCardsManager.IsFeatureEnabledInDB())
 		{
 			Log.Info("Caching EliteCards Type");
-			Dictionary<int, EliteCardsTypeDataModel> m18;
-			error = GetSingle(ELITE_CARDS_TYPE_SELECT_SQL, out m18, ReadEliteCardsTypeDataModel);
+			Dictionary<int, EliteCardsTypeDataModel> eliteCardsTypes;
+			error = GetSingle(ELITE_CARDS_TYPE_SELECT_SQL, out eliteCardsTypes, ReadEliteCardsTypeDataModel);
 			if (error != null)
 			{
 				return error;
 			}
 			Log.Info("Caching EliteCard Active");
-			Dictionary<int, int> m19;
-			error = GetSingle(ELITE_CARDS_ACTIVE_SELECT_SQL, out m19, ReadEliteCardsActiveDataModel);
+			Dictionary<int, int> eliteCardsActive;
+			error = GetSingle(ELITE_CARDS_ACTIVE_SELECT_SQL, out eliteCardsActive, ReadEliteCardsActiveDataModel);
 			if (error != null)
 			{
 				return error;
 			}
 			CacheManager.eliteCardsDM = new Dictionary<int, EliteCardsTypeDataModel>();
-			foreach (int key in m19.Keys)
+			foreach (int key in eliteCardsActive.Keys)
 			{
 				// The active table is keyed by card id and its values are type ids. Each card id
 				// is mapped to its type model through the types table. A type id missing from
 				// ELITE_CARDS_TYPES makes this lookup throw KeyNotFoundException.
-				CacheManager.eliteCardsDM[key] = m18[m19[key]];
+				CacheManager.eliteCardsDM[key] = eliteCardsTypes[eliteCardsActive[key]];
 			}
 			EliteCardsManager.UpdateMinPlayerRank();
 		}
@@ -403,62 +403,62 @@ public class DataModelAccess : AccessBase
 		if (FeatureDataModel.IsFeatureEnabledInDB(Features.moreMenu))
 		{
 			Log.Info("Caching MoreMenuPopupDataModel");
-			MoreMenuDataModel m20;
-			error = GetSingleMoreMenu(out m20);
+			MoreMenuDataModel moreMenu;
+			error = GetSingleMoreMenu(out moreMenu);
 			if (error != null)
 			{
 				return error;
 			}
-			CacheManager.moreMenuDM = m20;
+			CacheManager.moreMenuDM = moreMenu;
 		}
 		Log.Info("Caching Timers");
-		List<TimerDataModel> m21;
-		error = GetAllTimers(out m21);
+		List<TimerDataModel> timers;
+		error = GetAllTimers(out timers);
 		if (error != null)
 		{
 			return error;
 		}
-		Dictionary<string, TimerDataModel> dictionary2 = new Dictionary<string, TimerDataModel>();
-		foreach (TimerDataModel item3 in m21)
+		Dictionary<string, TimerDataModel> timersByName = new Dictionary<string, TimerDataModel>();
+		foreach (TimerDataModel timer in timers)
 		{
 			// Timer names must be unique, otherwise Add throws.
-			dictionary2.Add(item3.name, item3);
+			timersByName.Add(timer.name, timer);
 		}
-		CacheManager.timersListDM = dictionary2;
+		CacheManager.timersListDM = timersByName;
 		// The names dictionary is always reset, and it stays empty when the feature is off.
 		CacheManager.specialDungeonNames = new Dictionary<string, string>();
 		if (FeatureDataModel.IsFeatureEnabledInDB(Features.specialDungeons))
 		{
 			Log.Info("Caching Special Dungeon Config");
-			SpecialDungeonConfigDataModel m22;
-			error = GetSingle(SPECIAL_DUNGEON_CONFIG_SELECT_SQL, out m22, ReadSpecialDungeonConfigDataModel);
+			SpecialDungeonConfigDataModel specialDungeonConfig;
+			error = GetSingle(SPECIAL_DUNGEON_CONFIG_SELECT_SQL, out specialDungeonConfig, ReadSpecialDungeonConfigDataModel);
 			if (error != null)
 			{
 				return error;
 			}
-			CacheManager.specialDungeonConfig = m22;
+			CacheManager.specialDungeonConfig = specialDungeonConfig;
 			Log.Info("Caching Special Dungeon names");
-			List<DungeonInfo> m23;
-			error = GetAllSpecialDungeonInfo(out m23);
+			List<DungeonInfo> dungeons;
+			error = GetAllSpecialDungeonInfo(out dungeons);
 			if (error != null)
 			{
 				return error;
 			}
-			foreach (DungeonInfo item4 in m23)
+			foreach (DungeonInfo dungeon in dungeons)
 			{
-				CacheManager.specialDungeonNames[item4.key] = item4.name;
+				CacheManager.specialDungeonNames[dungeon.key] = dungeon.name;
 			}
 		}
 		if (FeatureDataModel.IsFeatureEnabledInDB(Features.friendInvite))
 		{
 			Log.Info("Caching Friend Invite Config");
-			FriendInviteConfigDataModel m24;
-			error = GetSingle(FRIEND_INVITE_CONFIG_SELECT_SQL, out m24, ReadFriendInviteConfigDataModel);
+			FriendInviteConfigDataModel friendInviteConfig;
+			error = GetSingle(FRIEND_INVITE_CONFIG_SELECT_SQL, out friendInviteConfig, ReadFriendInviteConfigDataModel);
 			if (error != null)
 			{
 				return error;
 			}
-			CacheManager.friendInviteConfig = m24;
+			CacheManager.friendInviteConfig = friendInviteConfig;
 		}
 		return null;
 	}
@@ -473,14 +473,14 @@ public class DataModelAccess : AccessBase
 		do
 		{
 			int num = 0;
-			int num2 = 0;
+			int column = 0;
 			// Each affinity row expands to five entries keyed by (row id << 3) | column index.
 			// Three low bits leave room for the five columns, indices 0 to 4. Example: row 2,
 			// column 3 gives key (2 << 3) | 3 = 19.
-			int num3 = reader.GetInt32(num++) << 3;
+			int rowKey = reader.GetInt32(num++) << 3;
 			for (int i = 0; i < 5; i++)
 			{
-				affinityFactorDataModel[num3 | num2++] = reader.GetFloat(num++);
+				affinityFactorDataModel[rowKey | column++] = reader.GetFloat(num++);
 			}
 		}
 		while (reader.Read());
@@ -693,7 +693,7 @@ public class DataModelAccess : AccessBase
 					{
 						if (cmd != null)
 						{
-							((IDisposable)cmd).Dispose();
+							cmd.Dispose();
 						}
 					}
 				}
@@ -860,12 +860,12 @@ public class DataModelAccess : AccessBase
 	{
 		ConstantsDataModel constantsDataModel = new ConstantsDataModel();
 		string deviceType = Singleton<InitializationManager>.instance.GetDeviceType();
-		ConstantsDataModel constantsDataModel2 = new ConstantsDataModel();
-		ConstantsDataModel constantsDataModel3 = new ConstantsDataModel();
+		ConstantsDataModel deviceConstants = new ConstantsDataModel();
+		ConstantsDataModel deviceConstantsSet = new ConstantsDataModel();
 		do
 		{
-			string @string = reader.GetString(0);
-			switch (@string)
+			string key = reader.GetString(0);
+			switch (key)
 			{
 			case "energy-recharge-rate":
 				constantsDataModel.energyRechargeRate = Convert.ToInt32(reader.GetString(1));
@@ -949,15 +949,15 @@ public class DataModelAccess : AccessBase
 				// This matches keys for a device type other than the ios and droid names handled
 				// above, such as "max-loaded-asset-bundles-" followed by the value GetDeviceType
 				// returns.
-				if (@string == "max-loaded-asset-bundles-" + deviceType)
+				if (key == "max-loaded-asset-bundles-" + deviceType)
 				{
-					constantsDataModel2.maxLoadedAssetBundles = Convert.ToInt32(reader.GetString(1));
-					constantsDataModel3.maxLoadedAssetBundles = 1;
+					deviceConstants.maxLoadedAssetBundles = Convert.ToInt32(reader.GetString(1));
+					deviceConstantsSet.maxLoadedAssetBundles = 1;
 				}
-				else if (@string == "max-loaded-asset-bundle-check-time-" + deviceType)
+				else if (key == "max-loaded-asset-bundle-check-time-" + deviceType)
 				{
-					constantsDataModel2.maxLoadedAssetBundleCheckDelay = Convert.ToSingle(reader.GetString(1));
-					constantsDataModel3.maxLoadedAssetBundleCheckDelay = 1f;
+					deviceConstants.maxLoadedAssetBundleCheckDelay = Convert.ToSingle(reader.GetString(1));
+					deviceConstantsSet.maxLoadedAssetBundleCheckDelay = 1f;
 				}
 				break;
 			}
@@ -965,13 +965,13 @@ public class DataModelAccess : AccessBase
 		while (reader.Read());
 		// The device-specific key only overrides the droid value when it was actually seen. The
 		// second and third models are used only as a value holder and a "was set" flag.
-		if (constantsDataModel3.maxLoadedAssetBundles == 1)
+		if (deviceConstantsSet.maxLoadedAssetBundles == 1)
 		{
-			constantsDataModel.maxLoadedAssetBundles = constantsDataModel2.maxLoadedAssetBundles;
+			constantsDataModel.maxLoadedAssetBundles = deviceConstants.maxLoadedAssetBundles;
 		}
-		if (constantsDataModel3.maxLoadedAssetBundleCheckDelay == 1f)
+		if (deviceConstantsSet.maxLoadedAssetBundleCheckDelay == 1f)
 		{
-			constantsDataModel.maxLoadedAssetBundleCheckDelay = constantsDataModel2.maxLoadedAssetBundleCheckDelay;
+			constantsDataModel.maxLoadedAssetBundleCheckDelay = deviceConstants.maxLoadedAssetBundleCheckDelay;
 		}
 		Log.Info("Config got\n\t{0}", string.Join("\n\t", new string[2]
 		{
@@ -992,17 +992,17 @@ public class DataModelAccess : AccessBase
 
 	private TutorialTextDataModel ReadTutorialTextDataModel(SqliteDataReader reader)
 	{
-		Enum @enum = ParseUtility.ParseEnum(typeof(TutorialState.Step), reader.GetString(0));
+		Enum parsedStep = ParseUtility.ParseEnum(typeof(TutorialState.Step), reader.GetString(0));
 		// Text whose step name does not parse is logged and returned as null, which leaves a null
 		// entry in the list.
-		if (@enum == null)
+		if (parsedStep == null)
 		{
 			Log.Error("Wrong tutorial step from db: " + reader.GetString(0));
 			return null;
 		}
 		return new TutorialTextDataModel
 		{
-			step = (TutorialState.Step)(object)@enum,
+			step = (TutorialState.Step)parsedStep,
 			text = reader.GetString(1)
 		};
 	}
@@ -1250,8 +1250,8 @@ public class DataModelAccess : AccessBase
 		RaidBossConfigDataModel raidBossConfigDataModel = new RaidBossConfigDataModel();
 		do
 		{
-			string @string = reader.GetString(0);
-			switch (@string)
+			string key = reader.GetString(0);
+			switch (key)
 			{
 			case "bosses-list-refresh-interval":
 				raidBossConfigDataModel.bossesRefreshInterval = Convert.ToSingle(reader.GetString(1));
@@ -1270,8 +1270,8 @@ public class DataModelAccess : AccessBase
 		EventPointsConfigDataModel result = new EventPointsConfigDataModel();
 		do
 		{
-			string @string = reader.GetString(0);
-			switch (@string)
+			string key = reader.GetString(0);
+			switch (key)
 			{
 			case "event-point-currency":
 				result.eventPointCurrencyName = reader.GetString(1);
@@ -1519,7 +1519,6 @@ public class DataModelAccess : AccessBase
 			i += 3;
 			return null;
 		}
-		FriendInviteRewardDataModel friendInviteRewardDataModel;
 		FriendInviteRewardDataModel all = new FriendInviteRewardDataModel{
 			title = core.title,
 			subtitle = core.subtitle,
@@ -1531,13 +1530,12 @@ public class DataModelAccess : AccessBase
 		// The count is read as text and converted, so the column must hold a number as a string or
 		// a number that can be converted to one.
 		all.quantity = Convert.ToInt32(reader.GetString(i++));
-		friendInviteRewardDataModel = all;
-		if(friendInviteRewardDataModel.type == RewardDataModel.Type.Card) {
-			Error error = this.GetSingleCard(Convert.ToInt32(friendInviteRewardDataModel.name), out friendInviteRewardDataModel.cardDM);
+		if(all.type == RewardDataModel.Type.Card) {
+			Error error = this.GetSingleCard(Convert.ToInt32(all.name), out all.cardDM);
 			if (error != null)
 				throw new Exception(error.message);
 		}
-		return friendInviteRewardDataModel;
+		return all;
 	}
 
 	private List<FriendInviteRewardDataModel> ReadFriendInviteRewardDataModel(SqliteDataReader reader)
