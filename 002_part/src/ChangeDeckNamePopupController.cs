@@ -59,16 +59,13 @@ public class ChangeDeckNamePopupController : PopupController
     /// </summary>
     protected bool CheckExpression(string str)
     {
-        string ss = str.Trim();
-        Regex r = GetRegularExpression();
-        return Regex.IsMatch(ss, r.ToString());
+        return GetRegularExpression().IsMatch(str.Trim());
     }
 
     public static Regex GetRegularExpression()
     {
         // Shoud consist of 3 - 6 characters of A - Z , a - z , 0-9 and space chars.
-        Regex regExpr = new Regex("^[0-9a-zA-Z ][0-9a-zA-Z0-9 ]{2,5}$");
-        return regExpr;
+        return new Regex("^[0-9a-zA-Z ][0-9a-zA-Z0-9 ]{2,5}$");
     }
 
     public void ChangeDeckName()
@@ -231,18 +228,18 @@ public class ChangeDeckNamePopupController : PopupController
             return;
         }
 
-        bool profanity = false;
-        // A failed call or an error leaves profanity false, so the name is reported as profane.
+        bool isClean = false;
+        // A failed call or an error leaves isClean false, so the name is reported as profane.
         Mobage.Profanity.checkProfanity( deckName, delegate( Mobage.SimpleAPIStatus status, Mobage.Error error, bool isValid ) {
             if ( status != Mobage.SimpleAPIStatus.Success )
             {
             }
             else if ( error == null )
             {
-                profanity = isValid;
+                isClean = isValid;
             }
 
-            if (!profanity)
+            if (!isClean)
             {
                 cb(errors.profanity);
             }

@@ -165,9 +165,9 @@ public class DungeonProgress : MonoBehaviour
 			float distance = (focusRoot.localPosition - average).magnitude;
 			// This value is the duration at 1300 units per second: 650 units take 0.5 s. It is
 			// capped at 0.65 s.
-			float speed = distance / 1300f; //distance pixels per second
+			float travelTime = distance / 1300f; //1300 pixels per second
 			float maxDur = 0.65f; //max time it should take to get there
-			float dur = Mathf.Min(speed, maxDur); //don't let animation take too long
+			float dur = Mathf.Min(travelTime, maxDur); //don't let animation take too long
 			Holoville.HOTween.HOTween.To(focusRoot, dur, new Holoville.HOTween.TweenParms().Prop("localPosition", average).Ease(Holoville.HOTween.EaseType.EaseOutSine));
 		}
 	}

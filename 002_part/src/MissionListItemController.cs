@@ -105,7 +105,7 @@ public class MissionListItemController : MonoBehaviour
 
         // The normal-mission deck is made current before any check, so every check below and the
         // started mission use that deck.
-        Singleton<UserProfileManager>.instance.UserProfile.SetCurrentDeckIndex((int) userProfile.GetUserDeckFor(UserProfile.DECK_PURPOSES.NORMAL_MISSION));
+        Singleton<UserProfileManager>.instance.UserProfile.SetCurrentDeckIndex(userProfile.GetUserDeckFor(UserProfile.DECK_PURPOSES.NORMAL_MISSION));
         
         // Checks run in this order: energy, leader cards, card slot limit. Only the first one that
         // fails shows its prompt.
@@ -113,7 +113,7 @@ public class MissionListItemController : MonoBehaviour
         {
             RechargeEnergy();
         }
-        else if(!Singleton<UserProfileManager>.instance.UserProfile.AreLeaderCardsEquipped((int)userProfile.GetUserDeckFor(UserProfile.DECK_PURPOSES.NORMAL_MISSION)))
+        else if(!Singleton<UserProfileManager>.instance.UserProfile.AreLeaderCardsEquipped(userProfile.GetUserDeckFor(UserProfile.DECK_PURPOSES.NORMAL_MISSION)))
 		{
             PopupManager.ShowPopup( PopupDataModel.DeckNotReady( delegate() {
                 SceneTransitionManager.PushToScene(SceneTransitionManager.Scene.CardEquipScene);
@@ -136,9 +136,9 @@ public class MissionListItemController : MonoBehaviour
 
             // An empty deck blocks the start. A partly equipped deck lets the player choose
             // between equipping it and starting anyway.
-            if(!Singleton<UserProfileManager>.instance.UserProfile.IsDeckEmpty((int) userProfile.GetUserDeckFor(UserProfile.DECK_PURPOSES.NORMAL_MISSION)))
+            if(!Singleton<UserProfileManager>.instance.UserProfile.IsDeckEmpty(userProfile.GetUserDeckFor(UserProfile.DECK_PURPOSES.NORMAL_MISSION)))
             {
-                if(!Singleton<UserProfileManager>.instance.UserProfile.IsDeckAllEquiped((int) userProfile.GetUserDeckFor(UserProfile.DECK_PURPOSES.NORMAL_MISSION)))
+                if(!Singleton<UserProfileManager>.instance.UserProfile.IsDeckAllEquiped(userProfile.GetUserDeckFor(UserProfile.DECK_PURPOSES.NORMAL_MISSION)))
                 {
                     PopupManager.ShowPopup( PopupDataModel.NoYes("Deck not Ready", "Do you want to set all of your deck?",
                         delegate()
@@ -231,15 +231,15 @@ public class MissionListItemController : MonoBehaviour
             PopupManager.ShowPopup(PopupDataModel.NoYes("Out of Energy", string.Format("Would you like to use {0} to buy more?", AppConfig.premiumCurrency), delegate ()
             {
                 // Only Error and Success are handled. Any other result closes with nothing shown.
-                IAPManager.PurchaseItem("Fuzion_1xEnergyPotion", delegate (IAPManager.Result error)
+                IAPManager.PurchaseItem("Fuzion_1xEnergyPotion", delegate (IAPManager.Result result)
                 {
-                    Log.Info("PurchaseItem completed with: " + error.ToString());
+                    Log.Info("PurchaseItem completed with: " + result.ToString());
 
-                    if (error == IAPManager.Result.Error)
+                    if (result == IAPManager.Result.Error)
                     {
                         PopupManager.ShowPopup(PopupDataModel.Ok("Could Not Complete", "Your purchase could not be completed.\nPlease try again later.."));
                     }
-                    else if (error == IAPManager.Result.Success)
+                    else if (result == IAPManager.Result.Success)
                     {
                         // Runs the recharge again, which uses a potion if the count is now above
                         // zero or offers the purchase again.

@@ -89,16 +89,16 @@ public class SaveLoad
 
             // First id on this device: the file starts with just this entry.
             fil = new StreamWriter(File.Create(Application.persistentDataPath + "/deviceIDs.octo" ));
-            userIDs ails = new userIDs();
-            ails.ids = new List<long>();
-            ails.ids.Add(id);
+            userIDs newIds = new userIDs();
+            newIds.ids = new List<long>();
+            newIds.ids.Add(id);
             
-            for(int i = 0; i < ails.ids.Count; i++){
-                fil.WriteLine(ails.ids[i].ToString(CultureInfo.InvariantCulture));
+            for(int i = 0; i < newIds.ids.Count; i++){
+                fil.WriteLine(newIds.ids[i].ToString(CultureInfo.InvariantCulture));
             }
             fil.Close();
 
-            globalIds = ails;
+            globalIds = newIds;
 
             List<string> idStrings = new List<string>();
             for(int i = 0; i < globalIds.ids.Count; i++){
